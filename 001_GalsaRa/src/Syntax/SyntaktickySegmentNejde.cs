@@ -1,0 +1,33 @@
+using System;
+using KalendarNamespace;
+using GalsaRa.Struktury;
+
+namespace GalsaRa.Syntax
+{
+  public class SyntaktickySegmentNejde : SyntaktickySegmentBase
+  {
+    public SyntaktickySegmentNejde(DateTime datum) : this(new DatumovyRozsah(datum))
+    {
+    }
+
+
+    public SyntaktickySegmentNejde(DatumovyRozsah datumovyRozsah) : base(datumovyRozsah, 0)
+    {
+    }
+
+
+    public override bool Pozitivny
+    {
+      get
+      {
+        return false;
+      }
+    }
+
+    public override void InicializujRetazce()
+    {
+      base.InicializujRetazce();
+      Text = Resources.RunsNot;
+    }
+  }
+}
