@@ -9,6 +9,8 @@ public class Resources
 {
     static public string RunsEveryday { get { return GetString("RunsEveryDay"); } }
 
+    static public string Everyday { get { return GetString("Everyday"); } }
+
     static public string Runs { get { return GetString("Runs"); } }
 
     static public string RunsAlso { get { return GetString("RunsAlso"); } }

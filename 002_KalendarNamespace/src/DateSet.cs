@@ -6,7 +6,7 @@ using SortedSet;
 namespace KalendarNamespace
 {
     [Serializable]
-    public class DateSet : SortedSet<DateTime>, IReadonlyDateSet
+    public class DateSet : SortedSet.SortedSet<DateTime>, IReadonlyDateSet
     {
         public DateSet()
         {

@@ -16,7 +16,7 @@ namespace KalendarNamespace
 		/// </summary>
 		private IEnumerable<DateTime> ShiftInternal(TimeSpan offset)
         {
-            foreach (DateTime datum in target)
+            foreach (DateTime datum in _target)
             {
                 yield return datum + offset;
             }

@@ -19,7 +19,7 @@ namespace KalendarNamespace
         /// </summary>
         private IEnumerable<DateTime> ShiftInternal(TimeSpan offset)
         {
-            foreach (var date in target)
+            foreach (var date in _target)
             {
                 // Adding the same offset to every date keeps their order, so the shifted sequence
                 // stays sorted; a result beyond DateTime's range throws

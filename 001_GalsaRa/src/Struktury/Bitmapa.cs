@@ -17,18 +17,18 @@ namespace GalsaRa.Struktury
     [Serializable]
     public class Bitmapa
     {
-        private readonly DatumovyRozsah _platnost;
+        private readonly KalendarNamespace.DatumovyRozsah _platnost;
         private BitArray _bitmapa;
         private const string OddelovacDni = "\t";
 
-        public Bitmapa(DatumovyRozsah platnost) : this(platnost, false)
+        public Bitmapa(KalendarNamespace.DatumovyRozsah platnost) : this(platnost, false)
         {
         }
 
         /// <summary>
         /// Dates outside the validity range are skipped silently instead of throwing.
         /// </summary>
-        public Bitmapa(DatumovyRozsah platnost, IEnumerable<DateTime> datumy) : this(platnost, false)
+        public Bitmapa(KalendarNamespace.DatumovyRozsah platnost, IEnumerable<DateTime> datumy) : this(platnost, false)
         {
             foreach (var datum in datumy)
             {
@@ -39,13 +39,13 @@ namespace GalsaRa.Struktury
             }
         }
 
-        public Bitmapa(DatumovyRozsah platnost, bool implicitnaHodnota)
+        public Bitmapa(KalendarNamespace.DatumovyRozsah platnost, bool implicitnaHodnota)
         {
             _platnost = platnost;
             _bitmapa = new BitArray(_platnost.PocetDni, implicitnaHodnota);
         }
 
-        public DatumovyRozsah Platnost
+        public KalendarNamespace.DatumovyRozsah Platnost
         {
             get { return _platnost; }
         }
@@ -270,14 +270,14 @@ namespace GalsaRa.Struktury
         /// Returns the run of consecutive days from dtOd whose bit equals hodnotaPoduseku; returns
         /// Prazdny when dtOd is before the range or its bit differs.
         /// </summary>
-        public DatumovyRozsah DajPodusek(DateTime dtOd, bool hodnotaPoduseku)
+        public KalendarNamespace.DatumovyRozsah DajPodusek(DateTime dtOd, bool hodnotaPoduseku)
         {
             var indexOd = _platnost.DajIndexDna(dtOd);
             var indexAktualny = indexOd;
 
             if (!(indexAktualny >= 0 && _bitmapa[indexAktualny] == hodnotaPoduseku))
             {
-                return DatumovyRozsah.Prazdny;
+                return KalendarNamespace.DatumovyRozsah.Prazdny;
             }
 
             while (indexAktualny < PocetDni && _bitmapa[indexAktualny] == hodnotaPoduseku)
@@ -293,14 +293,14 @@ namespace GalsaRa.Struktury
                 indexAktualny--;
             }
 
-            return new DatumovyRozsah(dtOd, dtOd.AddDays(indexAktualny - indexOd));
+            return new KalendarNamespace.DatumovyRozsah(dtOd, dtOd.AddDays(indexAktualny - indexOd));
         }
 
         /// <summary>
         /// The requested range must lie inside Platnost, otherwise the indices fall outside the
         /// source bits.
         /// </summary>
-        public Bitmapa DajPodmnozinu(DatumovyRozsah datumovyRozsah)
+        public Bitmapa DajPodmnozinu(KalendarNamespace.DatumovyRozsah datumovyRozsah)
         {
             // datumovyRozsah je niekde vnutri povodnej platnosti kalendara. 
             var vysledok = new Bitmapa(datumovyRozsah);

@@ -1,16 +1,5 @@
 namespace GalsaRa.Struktury
 {
-    /// <summary>
-    /// Arithmetic that a number wrapper does with its own value as the left operand.
-    /// </summary>
-    public interface ICislo<T>
-    {
-        T Pripocitaj(T b);
-        T Odpocitaj(T b);
-        T Vynasob(T b);
-        T Vydel(T b);
-    }
-
     public class MyInt : ICislo<int>
     {
         public MyInt(int hodnota)

@@ -188,7 +188,7 @@ namespace GalsaRa.Struktury
                 && datum.DayOfWeek != DayOfWeek.Sunday
                 && !jeSviatokAleboNedela)
             {
-                if ((PevneKody & GalsaRa.Struktury.PevneKody.PracovneDni) == GalsaRa.Struktury.PevneKody.PracovneDni)
+                if ((PevneKody & global::GalsaRa.Struktury.PevneKody.PracovneDni) == global::GalsaRa.Struktury.PevneKody.PracovneDni)
                 {
                     return true;
                 }
@@ -196,7 +196,7 @@ namespace GalsaRa.Struktury
 
             if (jeSviatokAleboNedela)
             {
-                if ((PevneKody & GalsaRa.Struktury.PevneKody.Sviatky) == GalsaRa.Struktury.PevneKody.Sviatky)
+                if ((PevneKody & global::GalsaRa.Struktury.PevneKody.Sviatky) == global::GalsaRa.Struktury.PevneKody.Sviatky)
                     return true;
             }
 
@@ -204,19 +204,19 @@ namespace GalsaRa.Struktury
             switch (datum.DayOfWeek)
             {
                 case DayOfWeek.Monday:
-                    return ((PevneKody & GalsaRa.Struktury.PevneKody.Pondelky) == GalsaRa.Struktury.PevneKody.Pondelky);
+                    return ((PevneKody & global::GalsaRa.Struktury.PevneKody.Pondelky) == global::GalsaRa.Struktury.PevneKody.Pondelky);
                 case DayOfWeek.Tuesday:
-                    return ((PevneKody & GalsaRa.Struktury.PevneKody.Utorky) == GalsaRa.Struktury.PevneKody.Utorky);
+                    return ((PevneKody & global::GalsaRa.Struktury.PevneKody.Utorky) == global::GalsaRa.Struktury.PevneKody.Utorky);
                 case DayOfWeek.Wednesday:
-                    return ((PevneKody & GalsaRa.Struktury.PevneKody.Stredy) == GalsaRa.Struktury.PevneKody.Stredy);
+                    return ((PevneKody & global::GalsaRa.Struktury.PevneKody.Stredy) == global::GalsaRa.Struktury.PevneKody.Stredy);
                 case DayOfWeek.Thursday:
-                    return ((PevneKody & GalsaRa.Struktury.PevneKody.Stvrtky) == GalsaRa.Struktury.PevneKody.Stvrtky);
+                    return ((PevneKody & global::GalsaRa.Struktury.PevneKody.Stvrtky) == global::GalsaRa.Struktury.PevneKody.Stvrtky);
                 case DayOfWeek.Friday:
-                    return ((PevneKody & GalsaRa.Struktury.PevneKody.Piatky) == GalsaRa.Struktury.PevneKody.Piatky);
+                    return ((PevneKody & global::GalsaRa.Struktury.PevneKody.Piatky) == global::GalsaRa.Struktury.PevneKody.Piatky);
                 case DayOfWeek.Saturday:
-                    return ((PevneKody & GalsaRa.Struktury.PevneKody.Soboty) == GalsaRa.Struktury.PevneKody.Soboty);
+                    return ((PevneKody & global::GalsaRa.Struktury.PevneKody.Soboty) == global::GalsaRa.Struktury.PevneKody.Soboty);
                 case DayOfWeek.Sunday:
-                    return ((PevneKody & GalsaRa.Struktury.PevneKody.Nedele) == GalsaRa.Struktury.PevneKody.Nedele);
+                    return ((PevneKody & global::GalsaRa.Struktury.PevneKody.Nedele) == global::GalsaRa.Struktury.PevneKody.Nedele);
                 default:
                     return false;
             }

@@ -3,8 +3,9 @@ namespace GalsaRa.Syntax
   using System;
   using System.Collections.Generic;
   using KalendarNamespace;
+  using DatumovyRozsah = KalendarNamespace.DatumovyRozsah;
 
-  using GalsaRa.Struktury;
+  using Struktury;
 
 
   #region interface

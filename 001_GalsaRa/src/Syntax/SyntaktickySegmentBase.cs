@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using KalendarNamespace;
+using DatumovyRozsah = KalendarNamespace.DatumovyRozsah;
 using GalsaRa.Struktury;
 
 namespace GalsaRa.Syntax

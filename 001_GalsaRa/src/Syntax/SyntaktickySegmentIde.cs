@@ -1,6 +1,7 @@
 using System;
 using GalsaRa.Struktury;
 using KalendarNamespace;
+using DatumovyRozsah = KalendarNamespace.DatumovyRozsah;
 
 namespace GalsaRa.Syntax
 {

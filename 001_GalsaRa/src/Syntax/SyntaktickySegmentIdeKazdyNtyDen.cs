@@ -1,5 +1,6 @@
 using System;
 using KalendarNamespace;
+using DatumovyRozsah = KalendarNamespace.DatumovyRozsah;
 using GalsaRa.Struktury;
 
 namespace GalsaRa.Syntax

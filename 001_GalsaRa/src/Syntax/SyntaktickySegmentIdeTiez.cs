@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using KalendarNamespace;
+using DatumovyRozsah = KalendarNamespace.DatumovyRozsah;
 using GalsaRa.Struktury;
 
 namespace GalsaRa.Syntax

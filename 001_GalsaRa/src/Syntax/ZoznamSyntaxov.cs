@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
 using KalendarNamespace;
+using DatumovyRozsah = KalendarNamespace.DatumovyRozsah;
 using GalsaRa.Struktury;
 
 namespace GalsaRa.Syntax
