@@ -152,7 +152,7 @@ namespace JdfKal.AnalyzaJDF
                     // The bitmap is built from the line's validity period, the holidays in that
                     // range, the weekday marks from the fixed codes, and the journey's negative
                     // marks.
-                    GalsaRa.GalsaRa.GetBitmap(s.Linka.PlatiOd, s.Linka.PlatiDo,new DateSet(Utils.DajSviatky(s.Linka.PlatiOd,s.Linka.PlatiDo,false)),GetWeekDays(s), s.tcs.ToArray(), out dset);
+                    GalsaRa.GalsaRa.GetBitmap(s.Linka.PlatiOd, s.Linka.PlatiDo,new DateSet(Utils.DajSviatky(s.Linka.PlatiOd,s.Linka.PlatiDo,false,false)),GetWeekDays(s), s.tcs.ToArray(), out dset);
                     s.Kalendar=dset;
                 }
             }
@@ -364,19 +364,19 @@ namespace JdfKal.AnalyzaJDF
                             }
                             else if (pol[4].IndexOfAny(new char[] { '1', '2', '3', '4', '5', '6', '7', '8' }) > -1)
                             {
-                                GalsaRa.GalsaRa.NegativeMarkType t = GalsaRa.GalsaRa.NegativeMarkType.Sviatok;
+                                GalsaRa.GalsaRa.NegativeMarkType t = GalsaRa.GalsaRa.NegativeMarkType.Runs;
                                 // Only the first character selects the type. A digit found later
-                                // in the field falls back to Sviatok.
+                                // in the field falls back to Runs.
                                 switch (pol[4][0])
                                 {
-                                    case '1': t = GalsaRa.GalsaRa.NegativeMarkType.Sviatok; break;
-                                    case '2': t = GalsaRa.GalsaRa.NegativeMarkType.MimoriadnaUdalost; break;
-                                    case '3': t = GalsaRa.GalsaRa.NegativeMarkType.Vylka; break;
-                                    case '4': t = GalsaRa.GalsaRa.NegativeMarkType.VIP22; break;
-                                    case '5': t = GalsaRa.GalsaRa.NegativeMarkType.VylkaZKVC; break;
-                                    case '6': t = GalsaRa.GalsaRa.NegativeMarkType.Prednastavene; break;
-                                    case '7': t = GalsaRa.GalsaRa.NegativeMarkType.Prenesene; break;
-                                    case '8': t = GalsaRa.GalsaRa.NegativeMarkType.PrechodnyOdch; break;
+                                    case '1': t = GalsaRa.GalsaRa.NegativeMarkType.Runs; break;
+                                    case '2': t = GalsaRa.GalsaRa.NegativeMarkType.RunsAlso; break;
+                                    case '3': t = GalsaRa.GalsaRa.NegativeMarkType.RunsOnly; break;
+                                    case '4': t = GalsaRa.GalsaRa.NegativeMarkType.RunsNot; break;
+                                    case '5': t = GalsaRa.GalsaRa.NegativeMarkType.RunsOddWeeks; break;
+                                    case '6': t = GalsaRa.GalsaRa.NegativeMarkType.RunsEvenWeeks; break;
+                                    case '7': t = GalsaRa.GalsaRa.NegativeMarkType.RunsOddWeeksFromTo; break;
+                                    case '8': t = GalsaRa.GalsaRa.NegativeMarkType.RunsEvenWeeksFromTo; break;
                                     default: break;
                                 }
                                 // Fields 5 and 6 give the start and end dates of the mark.
