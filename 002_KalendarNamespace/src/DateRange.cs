@@ -106,8 +106,8 @@ namespace KalendarNamespace
             get
             {
                 // Inclusive count, e.g. 1st to 3rd gives 2 + 1 = 3. An end before the start gives
-                // zero or a negative number.
-                return m_end.Subtract(m_start).Days + 1;
+                // an empty range, as the enumerator does.
+                return m_end < m_start ? 0 : m_end.Subtract(m_start).Days + 1;
             }
         }
         
