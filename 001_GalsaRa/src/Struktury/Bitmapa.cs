@@ -236,10 +236,9 @@ namespace GalsaRa.Struktury
             var datum = Platnost.Zaciatok;
             for (int i = 0; i < PocetDni; i++)
             {
-                // The second test is true on the last day of a month, so the blank lines and
-                // indent are emitted before the last day of each month, not before the first day
-                // of the next.
-                if (datum == Platnost.Zaciatok || datum.Month != datum.AddDays(1).Month)
+                // The second test is true on the first day of a month, so each month starts on
+                // new lines with its own indent.
+                if (datum == Platnost.Zaciatok || datum.Month != datum.AddDays(-1).Month)
                 {
                     if (datum != Platnost.Zaciatok)
                     {
@@ -285,13 +284,9 @@ namespace GalsaRa.Struktury
                 indexAktualny++;
             }
 
-            // Stepping back one is needed only when the loop stopped on a non-matching day; when
-            // the run reaches the range end, indexAktualny equals PocetDni and is not stepped
-            // back, so the returned end is one day past the last day of the run.
-            if (indexAktualny < PocetDni)
-            {
-                indexAktualny--;
-            }
+            // The loop stops one past the run, on a non-matching day or at PocetDni, so one step
+            // back is the last day of the run.
+            indexAktualny--;
 
             return new KalendarNamespace.DatumovyRozsah(dtOd, dtOd.AddDays(indexAktualny - indexOd));
         }
