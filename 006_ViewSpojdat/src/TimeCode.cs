@@ -120,11 +120,12 @@ public class TimeCode
     int weekday = 1 + ((h - 1) % 7);
 
     // Early January days before the first Monday belong to the last week of the prior year when
-    // Jan 1 falls Friday to Sunday. That week is 53 if Jan 1 is a Friday or Saturday.
+    // Jan 1 falls Friday to Sunday. That week is 53 if Jan 1 is a Friday, or a Saturday after a
+    // leap year.
     if (doy <= (8 - jan1Weekday) && jan1Weekday > iFirstDayThird)
     {
       returnYear = y - 1;
-      if (jan1Weekday == (iFirstDayThird + 1) || (jan1Weekday == (iFirstDayThird + 2) && jan1Weekday > iFirstDayThird))
+      if (jan1Weekday == (iFirstDayThird + 1) || (jan1Weekday == (iFirstDayThird + 2) && IsLeapYear(y - 1)))
         week = 53;
       else
         week = 52;
@@ -255,9 +256,9 @@ public class TimeCode
           switch (tctc)
           {
             case TCTC.TCTC_RUNS_ONLY: //run only
-              // Only records use the month of DateFrom and the day of DateTo. A day that lies
-              // outside the period in the period's first year is placed in the year of dateTo.
-              DateTime dtRO = new DateTime(dateFrom.Year, tc.DateFrom.Month, tc.DateTo.Day);
+              // Only records name one day by DateFrom. A day that lies outside the period in the
+              // period's first year is placed in the year of dateTo.
+              DateTime dtRO = new DateTime(dateFrom.Year, tc.DateFrom.Month, tc.DateFrom.Day);
               if (IsDateInRange(dtRO, dateFrom, dateTo))
               {
                 if (dtRO < dateFrom) dtRO = new DateTime(dateTo.Year, dtRO.Month, dtRO.Day);

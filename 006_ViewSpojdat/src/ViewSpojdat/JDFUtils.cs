@@ -49,7 +49,7 @@ namespace ViewSpojdat
 		/// </summary>
 		public static DateTime GetDateFromStr(string strDDMMYYYY)
 		{
-			strDDMMYYYY.Trim();
+			strDDMMYYYY = strDDMMYYYY.Trim();
 			if (strDDMMYYYY == "")
 				return DateTime.MinValue;
 
