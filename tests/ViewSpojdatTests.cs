@@ -51,6 +51,8 @@ namespace Tests
                 Assert.Equal("ide v X, nejde 14.2., ide tiež 2.3.", note.Items[0]);
 
                 var grid = form.Controls.Find("grid", true).OfType<SourceGrid.Grid>().Single();
+                // The day names come from the Slovak DateTimeFormatInfo in Form1's resources.
+                Assert.Equal("pondelok", grid[3, 0].Value);
                 var holidays = new[] { D(1, 1), D(1, 6), D(3, 29) };
                 var all = new KalendarNamespace.DateRange(D(1, 1), D(3, 31)).ToList();
                 Assert.Equal(all.Count, DayCells(grid).Count);
