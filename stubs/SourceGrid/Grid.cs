@@ -20,7 +20,19 @@ namespace SourceGrid
 
     public class ColumnInfo
     {
-        public int Width { get; set; }
+        private readonly Grid _grid;
+        private int _width = Grid.DefaultColumnWidth;
+
+        internal ColumnInfo(Grid grid)
+        {
+            _grid = grid;
+        }
+
+        public int Width
+        {
+            get { return _width; }
+            set { _width = value; _grid.Relayout(); }
+        }
     }
 
     public class ColumnInfoCollection
@@ -42,7 +54,7 @@ namespace SourceGrid
         /// </summary>
         public void Insert(int index)
         {
-            _columns.Insert(index, new ColumnInfo { Width = Grid.DefaultColumnWidth });
+            _columns.Insert(index, new ColumnInfo(_grid));
             foreach (List<Cell> row in _grid.CellRows)
                 row.Insert(index, null);
             _grid.Relayout();
@@ -52,7 +64,7 @@ namespace SourceGrid
         {
             _columns.Clear();
             for (int i = 0; i < count; i++)
-                _columns.Add(new ColumnInfo { Width = Grid.DefaultColumnWidth });
+                _columns.Add(new ColumnInfo(_grid));
         }
     }
 
