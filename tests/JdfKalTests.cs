@@ -1,6 +1,9 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.Linq;
+using System.Resources;
+using System.Xml.Linq;
 using JdfKal.AnalyzaJDF;
 using KalendarNamespace;
 using Xunit;
@@ -38,6 +41,16 @@ namespace Tests
 
             analyza.OznacenySpoj = spoje[1];
             Assert.Equal("ide v 6", analyza.Poznamka);
+        }
+
+        [Fact]
+        public void StartupUriNamesAWindowThatTheExeHolds()
+        {
+            var uri = XDocument.Load(Data("App.xaml")).Root.Attribute("StartupUri").Value.ToLowerInvariant().Replace(".xaml", ".baml");
+            using (var reader = new ResourceReader(typeof(Analyza).Assembly.GetManifestResourceStream("JdfKal.g.resources")))
+            {
+                Assert.Contains(uri, reader.Cast<DictionaryEntry>().Select(e => (string) e.Key));
+            }
         }
 
         [Fact]
