@@ -146,6 +146,8 @@ namespace Tests
             Assert.Equal("ide v 1, 3, 5, 7", GalsaRa.Utils.RozbiSkupinyPevnychKodov("ide v 1357"));
             Assert.Equal("ide v 1 - 3, 5 - 7 a 12, 45", GalsaRa.Utils.RozbiSkupinyPevnychKodov("ide v 123567 a 1245"));
             Assert.Equal("ide v 12", GalsaRa.Utils.RozbiSkupinyPevnychKodov("ide v 12"));
+            Assert.Equal("ide v 12 3 - 5", GalsaRa.Utils.RozbiSkupinyPevnychKodov("ide v 12 345"));
+            Assert.Equal("ide v [X] [6] [+]", GalsaRa.Utils.FormatujPevneKody("ide v X 6 +", "[", "]", null));
             Assert.Equal("ide v <b>X</b>, nejde 14.2.", GalsaRa.Utils.FormatujPevneKody("ide v X, nejde 14.2.", "<b>", "</b>", null));
             var map = new Dictionary<char, string> { { '+', "sv" } };
             Assert.Equal("ide v [6sv] a [7]", GalsaRa.Utils.FormatujPevneKody("ide v 6+ a 7", "[", "]", map));

@@ -114,6 +114,7 @@ namespace Tests
             var first = new SyntaktickySegmentNejde(R(3, 4)) { RaditNaZaciatok = true };
             Assert.True(first < new SyntaktickySegmentNejde(R(1, 2)));
             Assert.True(new SyntaktickySegmentNejde(R(1, 2)) == new SyntaktickySegmentNejde(R(1, 2)));
+            Assert.True(new SyntaktickySegmentIde(R(1, 2), PevneKody.Stredy).Equals((object) new SyntaktickySegmentIde(R(1, 2), PevneKody.Stredy)));
         }
 
         [Fact]
@@ -180,6 +181,7 @@ namespace Tests
             var usporiadany = new UsporiadanyVektorPK<int>(v);
             Assert.Equal("X 1 3 2 + 4 5 6 7", usporiadany.ToString());
             Assert.Equal("3 3 3 1 0 0 0 0 0", usporiadany.Hodnoty.ToString());
+            Assert.Equal("X + 1 2 3 4 5 6 7", new UsporiadanyVektorPK<int>(new VektorPK<int>()).ToString());
 
             var pokrytie = new VektorPKFloat(1);
             pokrytie[PevneKody.Stredy] = 4;

@@ -187,7 +187,9 @@ namespace GalsaRa
         }
         else
         {
-          match = match.NextMatch();
+          // The next search starts at the group's end, so the separator behind it can open the
+          // next group.
+          match = _regexPevneKody.Match(text, match.Groups[1].Index + value.Length);
         }
       }
       return text;
@@ -231,8 +233,8 @@ namespace GalsaRa
         else
         {
           // Without the map the group length does not change, so the next search starts after the
-          // match plus the two inserted marks.
-          index = match.Index + match.Length + zaciatocnaZnacka.Length + koncovaZnacka.Length;
+          // group plus the two inserted marks.
+          index = group.Index + group.Value.Length + zaciatocnaZnacka.Length + koncovaZnacka.Length;
         }
         // The index is past the end mark. Without this, the search would loop on the same group.
         match = _regexPevneKody.Match(text, index);

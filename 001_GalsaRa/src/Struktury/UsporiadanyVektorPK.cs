@@ -38,7 +38,8 @@ namespace GalsaRa.Struktury
 				if (result != 0)
 					return result;
 
-				if(a != b)
+				// Only when just one of the two is X or + does it go first.
+				if ((a == PevneKody.PracovneDni || a == PevneKody.Sviatky) != (b == PevneKody.PracovneDni || b == PevneKody.Sviatky))
 				{
 					if (a == PevneKody.PracovneDni || a == PevneKody.Sviatky)
 						return -1;

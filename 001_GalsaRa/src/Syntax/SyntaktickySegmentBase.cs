@@ -336,9 +336,7 @@ namespace GalsaRa.Syntax
       {
         return true;
       }
-      // The check compares against the exact base type, so an instance of a derived class never
-      // gets here through this overload.
-      if (obj.GetType() != typeof(SyntaktickySegmentBase))
+      if (obj.GetType() != GetType())
       {
         return false;
       }
