@@ -38,15 +38,12 @@ namespace GalsaRa.Struktury
 				if (result != 0)
 					return result;
 
-				// Only when just one of the two is X or + does it go first.
-				if ((a == PevneKody.PracovneDni || a == PevneKody.Sviatky) != (b == PevneKody.PracovneDni || b == PevneKody.Sviatky))
-				{
-					if (a == PevneKody.PracovneDni || a == PevneKody.Sviatky)
-						return -1;
+				bool prednostA = a == PevneKody.PracovneDni || a == PevneKody.Sviatky;
+				bool prednostB = b == PevneKody.PracovneDni || b == PevneKody.Sviatky;
 
-					if (b == PevneKody.PracovneDni || b == PevneKody.Sviatky)
-						return 1;
-				}
+				// Only when just one of the two is X or + does it go first.
+				if (prednostA != prednostB)
+					return prednostA ? -1 : 1;
 
 				return indexA.CompareTo(indexB);
 			});
