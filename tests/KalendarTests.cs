@@ -47,6 +47,7 @@ namespace Tests
             Assert.Equal(2, clipped.Count);
             Assert.True(clipped.Contains(M(3)));
             Assert.False(clipped.Contains(M(9)));
+            Assert.False(clipped.Contains(M(1).AddHours(-12)));
             var fromDates = new BitmapDateSet(new DateSet(Ms(2, 5)));
             Assert.Equal(M(2), fromDates.Zaciatok);
             Assert.Equal(4, fromDates.Bitmapa.Length);
@@ -78,6 +79,9 @@ namespace Tests
             Assert.Equal(M(2), start);
             start = M(1);
             Assert.Equal("0X0X", dates.ToBitmapString(ref start, DateTime.MaxValue, 'X'));
+            // No dates and no start give an empty bitmap.
+            start = DateTime.MinValue;
+            Assert.Equal("", new DateSortedEnumerableWrapper(new DateSet()).ToBitmapString(ref start, M(6), 'X'));
         }
 
         [Fact]
@@ -104,6 +108,7 @@ namespace Tests
             Assert.False(r.Obsahuje(new DatumovyRozsah(M(2), M(11))));
             Assert.True(r.Obsahuje(M(10)));
             Assert.False(r.Obsahuje(M(11)));
+            Assert.False(r.Obsahuje(M(1).AddHours(-12)));
             Assert.False(r.MajuPrienik(bad));
             Assert.True(r.MajuPrienik(M(10), M(20)));
             Assert.Equal(-1, r.DajIndexDna(M(1).AddDays(-1)));
@@ -129,6 +134,8 @@ namespace Tests
             Assert.Equal(0, SimpleTimeCode.DodajOmeObdobia(new DateSet(Ms(4, 11)), new DateSet(), M(1), M(31)));
             // In a short period one Monday of one is enough.
             Assert.Equal(0x02, SimpleTimeCode.DodajOmeObdobia(new DateSet(Ms(4)), new DateSet(), M(1), M(10)));
+            // Daily in March of a year-long period: each weekday is counted over March alone.
+            Assert.Equal(0x7F, SimpleTimeCode.DodajOmeObdobia(new DateSet(new DateRange(M(1), M(31))), new DateSet(), new DateTime(2024, 1, 1), new DateTime(2024, 12, 31)));
         }
 
         [Fact]

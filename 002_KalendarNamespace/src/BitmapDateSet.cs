@@ -127,12 +127,12 @@ namespace KalendarNamespace
         }
 
         /// <summary>
-        /// Dates before Zaciatok or past the bitmap end are outside the set. Days counts whole
-        /// days, so a time of day is dropped.
+        /// Dates before Zaciatok or past the bitmap end are outside the set. The time of day is
+        /// dropped before the days are counted.
         /// </summary>
         public override bool Contains(DateTime date)
         {
-            int dni = date.Subtract(Zaciatok).Days;
+            int dni = date.Date.Subtract(Zaciatok.Date).Days;
             return (dni >= 0 && dni < Bitmapa.Length) ? Bitmapa[dni] : false;
         }
 

@@ -46,8 +46,9 @@ namespace KalendarNamespace
                 posledny = datum.AddDays(1);
             }
 
-            // Pads with '0' through the end date; MaxValue as the end means no padding.
-            if (koncovyDatum != DateTime.MaxValue && posledny <= koncovyDatum)
+            // Pads with '0' through the end date; MaxValue as the end, or no dates and no start,
+            // means no padding.
+            if (koncovyDatum != DateTime.MaxValue && posledny != DateTime.MinValue && posledny <= koncovyDatum)
                 for (DateTime i = posledny; i <= koncovyDatum; i = i.AddDays(1)) sb.Append('0');
 
             return sb.ToString();

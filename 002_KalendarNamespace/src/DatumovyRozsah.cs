@@ -123,9 +123,9 @@ namespace KalendarNamespace
 
 		public int DajIndexDna(DateTime dt)
 		{
-			// The result is negative before Zaciatok. Only whole days are counted, so a time of
-			// day on dt is truncated toward zero.
-			return (dt - Zaciatok).Days;
+			// The result is negative before Zaciatok. The time of day on dt is dropped first, so
+			// any time on the day before Zaciatok gives -1.
+			return (dt.Date - Zaciatok).Days;
 		}
 
 		// Plus spojí dva rozsahy

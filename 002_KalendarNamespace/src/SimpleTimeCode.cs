@@ -56,7 +56,7 @@ namespace KalendarNamespace
 			int[] PRidPremavaj = new int[9];
 			foreach (DateTime dt in bmp)
 			{
-				if (dt < ZacObdobia || dt > KonObdobia)
+				if (dt < PrvyDen || dt > PosledenDen)
 					continue;
 				switch (dt.DayOfWeek)
 				{
@@ -92,7 +92,8 @@ namespace KalendarNamespace
 			}
 
 			int[] PoctyDni = new int[9];
-			for (DateTime dt = ZacObdobia; dt <= KonObdobia; dt = dt.AddDays(1))
+			// Weekdays are counted over the same span as the service days above.
+			for (DateTime dt = PrvyDen; dt <= PosledenDen; dt = dt.AddDays(1))
 			{
 				switch (dt.DayOfWeek)
 				{
