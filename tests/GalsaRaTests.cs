@@ -123,6 +123,9 @@ namespace Tests
             var marks = new[] { new Mark(MarkType.RunsNot, D(2, 1), D(2, 5)), new Mark(MarkType.RunsAlso, D(3, 2)) };
             Assert.Equal("ide v 16, nejde od 1.2. do 5.2., ide tiež 2.3.", G.CasKodyToString(Od, Do, "1?6".ToCharArray(), marks, null, true, false, true, true));
             Assert.Equal("nejde od 1.II. do 5.II., ide tiež 2.III.", G.CasKodyToString(Od, Do, null, marks, null, true, true, true, true));
+            // Outside JDF the Runs marks go before the RunsAlso marks, each type under one label.
+            var mixed = new[] { new Mark(MarkType.RunsAlso, D(3, 2)), new Mark(MarkType.Runs, D(2, 1), D(2, 5)), new Mark(MarkType.RunsAlso, D(3, 9)), new Mark(MarkType.Runs, D(2, 10)) };
+            Assert.Equal("ide v 16 od 1.2. do 5.2., 10.2., ide tiež 2.3., 9.3.", G.CasKodyToString(Od, Do, "1?6".ToCharArray(), mixed, null, false, false, true, true));
         }
 
         [Fact]

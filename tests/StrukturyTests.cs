@@ -60,6 +60,10 @@ namespace Tests
             Assert.Equal(Ms(3, 4), sub.ZapnuteDni);
             var both = Bitmapa.Transformuj(b, new Bitmapa(R(1, 10), Ms(1, 2, 9)), (x, y) => x && y);
             Assert.Equal(Ms(2, 9), both.ZapnuteDni);
+            // Trimming the result leaves the range of its inputs as it was.
+            both.OdstranNepokryteDniZoZaciatkuAKonca();
+            Assert.Equal(R(2, 9), both.Platnost);
+            Assert.Equal(R(1, 10), b.Platnost);
             var ex = Assert.Throws<Exception>(() => Bitmapa.Transformuj(b, sub, (x, y) => x));
             Assert.Equal("a a b musia mat rovnaku platnost!", ex.Message);
             var trimmed = new Bitmapa(R(1, 10), Ms(3, 4));
@@ -111,6 +115,7 @@ namespace Tests
             Assert.True(new SyntaktickySegmentIde(R(5, 6), PevneKody.Denne) < new SyntaktickySegmentIde(R(1, 2), PevneKody.PracovneDni));
             Assert.True(new SyntaktickySegmentNejde(R(1, 2)) < new SyntaktickySegmentNejde(R(3, 4)));
             Assert.True(new SyntaktickySegmentNejde(Rozsah.Prazdny) < new SyntaktickySegmentNejde(R(1, 2)));
+            Assert.True(new SyntaktickySegmentNejde(Rozsah.Prazdny) == new SyntaktickySegmentNejde(Rozsah.Prazdny));
             var first = new SyntaktickySegmentNejde(R(3, 4)) { RaditNaZaciatok = true };
             Assert.True(first < new SyntaktickySegmentNejde(R(1, 2)));
             Assert.True(new SyntaktickySegmentNejde(R(1, 2)) == new SyntaktickySegmentNejde(R(1, 2)));

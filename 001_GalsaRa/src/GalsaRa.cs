@@ -1288,7 +1288,8 @@ namespace GalsaRa
                     {
                         if (n2.Type != n1.Type)
                         {
-                            if (n2.Type == NegativeMarkType.Runs || n2.Type == NegativeMarkType.RunsAlso)
+                            // Runs marks go first, then RunsAlso marks, then the others.
+                            if ((n2.Type == NegativeMarkType.Runs || n2.Type == NegativeMarkType.RunsAlso) && n1.Type != NegativeMarkType.Runs)
                                 return 1;
                             else if (n1.Type == NegativeMarkType.Runs || n1.Type == NegativeMarkType.RunsAlso)
                                 return -1;

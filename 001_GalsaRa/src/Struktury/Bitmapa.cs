@@ -39,9 +39,12 @@ namespace GalsaRa.Struktury
             }
         }
 
+        /// <summary>
+        /// The bitmap keeps its own copy of platnost, so trimming it changes no other holder's range.
+        /// </summary>
         public Bitmapa(KalendarNamespace.DatumovyRozsah platnost, bool implicitnaHodnota)
         {
-            _platnost = platnost;
+            _platnost = new KalendarNamespace.DatumovyRozsah(platnost);
             _bitmapa = new BitArray(_platnost.PocetDni, implicitnaHodnota);
         }
 
@@ -351,8 +354,6 @@ namespace GalsaRa.Struktury
             while (p.Count > 0 && p[p.Count - 1] == false)
             {
                 p.RemoveAt(p.Count - 1);
-                // Platnost is changed in place, so any other holder of this same DatumovyRozsah
-                // instance sees the shortened range too.
                 Platnost.Koniec = Platnost.Koniec.AddDays(-1);
             }
             while (p.Count > 0 && p[0] == false)

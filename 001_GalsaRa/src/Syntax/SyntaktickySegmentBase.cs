@@ -154,7 +154,8 @@ namespace GalsaRa.Syntax
           return vysledok;
         }
       }
-      if (DatumovyRozsah == null && other.DatumovyRozsah == null)
+      // Two segments without a real range are ordered by Pozitivny alone.
+      if ((DatumovyRozsah == null || DatumovyRozsah.JePrazdny) && (other.DatumovyRozsah == null || other.DatumovyRozsah.JePrazdny))
       {
         return Pozitivny.CompareTo(other.Pozitivny);
       }
