@@ -85,9 +85,9 @@ namespace Tests
                 Assert.Equal(2024, grid[0, 1].Value);
                 Assert.Equal(10, grid[0, 1].ColumnSpan);
                 Assert.Same(grid[0, 1], grid[0, 10]);
-                Assert.Equal(D(1, 1).ToString("MMMM"), grid[1, 1].Value);
+                Assert.Equal("január", grid[1, 1].Value);
                 Assert.Equal(5, grid[1, 1].ColumnSpan);
-                Assert.Equal(D(2, 1).ToString("MMMM"), grid[1, 6].Value);
+                Assert.Equal("február", grid[1, 6].Value);
                 Assert.Equal(3, grid[0, 0].RowSpan);
                 Assert.Equal("pondelok", grid[3, 0].Value);
                 Assert.Equal("nedeľa", grid[9, 0].Value);
@@ -106,7 +106,7 @@ namespace Tests
                 Assert.NotEqual(Color.Red, grid[5, 9].View.BackColor);
 
                 Assert.Equal(2024, grid[10, 1].Value);
-                Assert.Equal(D(3, 1).ToString("MMMM"), grid[11, 1].Value);
+                Assert.Equal("marec", grid[11, 1].Value);
                 Assert.Equal(9, grid[12, 1].Value);
                 Assert.Equal(1, grid[17, 1].Value);
                 Assert.Equal(Color.DeepSkyBlue, grid[17, 1].View.BackColor);
@@ -117,6 +117,28 @@ namespace Tests
                 Assert.Equal(1 + 5, grid.ColumnsCount);
                 Assert.Equal(10, grid.Rows.Count);
                 Assert.Equal(Color.DeepSkyBlue, grid[4, 5].View.BackColor);
+            }
+        }
+
+        [Fact]
+        public void CalendarWithoutWeeksFromSundayMarksItemsByDay()
+        {
+            using (var calendar = new CalendarGrid.CalendarGrid { Width = 400, ShowWeeks = false, DateTimeFormatInfo = new CultureInfo("en-US").DateTimeFormat })
+            {
+                var grid = calendar.Controls.OfType<SourceGrid.Grid>().Single();
+                // An item with a time of day, and a date given twice.
+                foreach (var date in new[] { D(1, 3).AddHours(8), D(1, 10), D(1, 10), D(1, 17) })
+                    calendar.AddCalendarItem(new CalendarGridItem(date) { BackColor = Color.Red });
+                calendar.LoadCalendar();
+
+                // A band is the year, the month and the seven days from Sunday; 1.1.2024 is a Monday.
+                Assert.Equal(9, grid.Rows.Count);
+                Assert.Equal(2024, grid[0, 1].Value);
+                Assert.Equal("January", grid[1, 1].Value);
+                Assert.Equal("Sunday", grid[2, 0].Value);
+                Assert.Equal("Saturday", grid[8, 0].Value);
+                Assert.Equal(new object[] { "", 1, 2, 3, 4, 5, 6 }, Enumerable.Range(2, 7).Select(r => grid[r, 1].Value));
+                Assert.Equal(new[] { Color.Red, Color.Red, Color.Red }, new[] { 1, 2, 3 }.Select(c => grid[5, c].View.BackColor));
             }
         }
 

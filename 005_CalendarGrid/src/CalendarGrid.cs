@@ -158,8 +158,8 @@ namespace CalendarGrid
             }
             grid.Redim(7 + nRowHeightAdditional, 1);
 
-            // Always listed Monday first, while GetDayOfWeek places days by FirstDayOfWeek; the
-            // labels only match the cells when the culture starts the week on Monday.
+            // Listed Monday first; the labels are placed from FirstDayOfWeek on, as GetDayOfWeek
+            // places the days.
             string[] arrDayNames = {
                                        _dateTimeFormatInfo.GetDayName(DayOfWeek.Monday),
                                        _dateTimeFormatInfo.GetDayName(DayOfWeek.Tuesday),
@@ -225,18 +225,18 @@ namespace CalendarGrid
                         grid[nRow * (7 + nRowHeightAdditional), 0].RowSpan = nRowHeightAdditional;
                         for (int nColDay = 0; nColDay < arrDayNames.Length; nColDay++)
                         {
-                            grid[nRow * (7 + nRowHeightAdditional) + nColDay + nRowHeightAdditional, 0] = cell = new Cell(arrDayNames[nColDay])
+                            grid[nRow * (7 + nRowHeightAdditional) + nColDay + nRowHeightAdditional, 0] = cell = new Cell(arrDayNames[((int)_dateTimeFormatInfo.FirstDayOfWeek + nColDay + 6) % 7])
                                                                                                               {
                                                                                                                   View = _viewDayHeader
                                                                                                               };
                         }
                     }
 
-                    // The year header sits in the top header row; for later months of the same
-                    // year the existing cell on the left grows instead.
+                    // The year header sits in the top header row, the month name below it; for
+                    // later months of the same year the existing cell on the left grows instead.
                     if(dtCurrent.Year != nYear)
                     {
-                        grid[nRow * (7 + nRowHeightAdditional) + nRowHeightAdditional - 3, nCol] = cell = new Cell(dtCurrent.Year)
+                        grid[nRow * (7 + nRowHeightAdditional), nCol] = cell = new Cell(dtCurrent.Year)
                                                                                                               {
                                                                                                                   View = _viewWeekNr
                                                                                                               };
@@ -244,10 +244,10 @@ namespace CalendarGrid
                     }
                     else
                     {
-                        ((Cell) grid[nRow*(7 + nRowHeightAdditional) + nRowHeightAdditional - 3, nCol - 1])
+                        ((Cell) grid[nRow*(7 + nRowHeightAdditional), nCol - 1])
                             .ColumnSpan++;
                     }
-                    grid[nRow * (7 + nRowHeightAdditional) + nRowHeightAdditional - 2, nCol] = cell = new Cell(dtCurrent.ToString("MMMM"))
+                    grid[nRow * (7 + nRowHeightAdditional) + 1, nCol] = cell = new Cell(dtCurrent.ToString("MMMM", _dateTimeFormatInfo))
                                                                                                           {
                                                                                                               View = _viewWeekNr
                                                                                                           };
@@ -262,8 +262,8 @@ namespace CalendarGrid
                     }
                 } else
                 {
-                    ((Cell) grid[nRow*(7 + nRowHeightAdditional) + nRowHeightAdditional - 2, nCol - 1]).ColumnSpan++;
-                    ((Cell) grid[nRow*(7 + nRowHeightAdditional) + nRowHeightAdditional - 3, nCol - 1]).ColumnSpan++;
+                    ((Cell) grid[nRow*(7 + nRowHeightAdditional) + 1, nCol - 1]).ColumnSpan++;
+                    ((Cell) grid[nRow*(7 + nRowHeightAdditional), nCol - 1]).ColumnSpan++;
                 }
 
                 if (ShowWeeks)
@@ -280,10 +280,9 @@ namespace CalendarGrid
                 {
                     if (dtCurrent.Month == nMonth)
                     {
-                        // Compared with full DateTime equality, so an item whose Date carries a
-                        // time of day never matches and blocks every later item; two items on one
-                        // date show only the first, and later ones are skipped as well.
-                        if ((nItemPos < _arrItems.Count) && (dtCurrent == _arrItems[nItemPos].Date))
+                        // Compared by day, so an item whose Date carries a time of day matches too;
+                        // of two items on one date only the first is shown.
+                        if ((nItemPos < _arrItems.Count) && (dtCurrent == _arrItems[nItemPos].Date.Date))
                         {
                             CalendarGridItem item = _arrItems[nItemPos];
                             // A new view per marked day, because colours and font differ per item
@@ -296,7 +295,7 @@ namespace CalendarGrid
                                                   };
                             if (item.Bold)
                             {
-                                viewNormal.Font = new Font(grid.Font, FontStyle.Bold);
+                                viewNormal.Font = _viewWeekNr.Font;
                             }
 
                             grid[nRow * (7 + nRowHeightAdditional) + nDayOfWeek + nRowHeightAdditional, nCol] = cell =
@@ -313,7 +312,8 @@ namespace CalendarGrid
                                                                                                                             =
                                                                                                                             viewNormal
                                                                                                                     };
-                            nItemPos ++;
+                            while (nItemPos < _arrItems.Count && _arrItems[nItemPos].Date.Date == dtCurrent)
+                                nItemPos ++;
                         }
                         else
                         {
