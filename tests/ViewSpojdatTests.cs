@@ -65,6 +65,11 @@ namespace Tests
                 Assert.Equal("ide v 6", note.Items.Cast<string>().Single());
                 Assert.Equal(Days(all.Where(d => d.DayOfWeek == DayOfWeek.Saturday)), Days(DayCells(grid).Where(c => c.View.BackColor == Color.GreenYellow)));
             }
+
+            // A batch without lines opens with an empty list.
+            Application.UserAppDataRegistry.SetValue("FldrJDF", Path.Combine(Batch, "..", "empty"));
+            using (var form = new Form1())
+                Assert.Empty(Find<ListBox>(form, "lstConns").Items);
         }
 
         [Fact]
@@ -177,6 +182,14 @@ namespace Tests
             Assert.Equal(new[] { 8, 14, 22, 28 }, Running(hc1 | 64, Rec(TimeCode.TCTC.TCTC_RUNS_EVENWEEKS, DateTime.MinValue, DateTime.MinValue)));
             Assert.Equal(new[] { 15, 16, 17, 18, 19, 20 }, Running(0, Rec(TimeCode.TCTC.TCTC_RUNS_ODDWEEKS_FROMTO, D(1, 10), D(1, 20))));
             Assert.Equal(new[] { 10, 11, 12, 13, 14 }, Running(0, Rec(TimeCode.TCTC.TCTC_RUNS_EVENWEEKS_FROMTO, D(1, 10), D(1, 20))));
+
+            // A 29.2. outside a leap year: the runs-not day is no day of January 2025, and the
+            // runs-only day of 1.12.2023-29.2.2024 is found in 2024.
+            List<bool> days;
+            var feb29 = D(2, 29);
+            Assert.Equal(31, TimeCode.GetBMs(new DateTime(2025, 1, 1), 31, Flags(31), 0, new List<TimeCode.TC_REC> { Rec(TimeCode.TCTC.TCTC_RUNSNOT, feb29, DateTime.MinValue) }, out days));
+            Assert.Equal(1, TimeCode.GetBMs(new DateTime(2023, 12, 1), 91, Flags(91), 0, new List<TimeCode.TC_REC> { Rec(TimeCode.TCTC.TCTC_RUNS_ONLY, feb29, DateTime.MinValue) }, out days));
+            Assert.True(days[90]);
         }
 
         [Fact]

@@ -61,13 +61,19 @@ public class TimeCode
     int y = date.Year;
 
     if (date >= dateMin && date <= dateMax) return true;
-    // Throws for Feb 29 when the target year is not a leap year.
-    date = new DateTime(dateMin.Year, date.Month, date.Day);
+    // A year that lacks the day (Feb 29 outside a leap year) is not tried.
+    if (HasDay(dateMin.Year, date)) date = new DateTime(dateMin.Year, date.Month, date.Day);
     if (date >= dateMin && date <= dateMax) return true;
-    date = new DateTime(dateMax.Year, date.Month, date.Day);
+    if (HasDay(dateMax.Year, date)) date = new DateTime(dateMax.Year, date.Month, date.Day);
     if (date >= dateMin && date <= dateMax) return true;
     date = new DateTime(y, date.Month, date.Day);
     return false;
+  }
+
+
+  private static bool HasDay(int year, DateTime date)
+  {
+    return date.Day <= DateTime.DaysInMonth(year, date.Month);
   }
 
 
@@ -257,9 +263,12 @@ public class TimeCode
           {
             case TCTC.TCTC_RUNS_ONLY: //run only
               // Only records name one day by DateFrom. A day that lies outside the period in the
-              // period's first year is placed in the year of dateTo.
-              DateTime dtRO = new DateTime(dateFrom.Year, tc.DateFrom.Month, tc.DateFrom.Day);
-              if (IsDateInRange(dtRO, dateFrom, dateTo))
+              // period's first year is placed in the year of dateTo. A Feb 29 that the year of
+              // dateFrom lacks goes to the year of dateTo, and one that year lacks is no day of
+              // the period.
+              int yRO = HasDay(dateFrom.Year, tc.DateFrom) ? dateFrom.Year : dateTo.Year;
+              DateTime dtRO = HasDay(yRO, tc.DateFrom) ? new DateTime(yRO, tc.DateFrom.Month, tc.DateFrom.Day) : DateTime.MinValue;
+              if (IsDateValid(dtRO) && IsDateInRange(dtRO, dateFrom, dateTo) && (dtRO >= dateFrom || HasDay(dateTo.Year, dtRO)))
               {
                 if (dtRO < dateFrom) dtRO = new DateTime(dateTo.Year, dtRO.Month, dtRO.Day);
                 ts = dtRO - dateFrom;

@@ -374,6 +374,8 @@ namespace ViewSpojdat
 			}
 
 			arrLines = null;
+			// The trips of the last batch go with its lines, so they are no longer listed.
+			lstConns.Items.Clear();
 			Hashtable map = new Hashtable();
 			dtLowestFrom = DateTime.MaxValue;
 			dtHighestTo  = DateTime.MinValue;
@@ -507,8 +509,8 @@ namespace ViewSpojdat
 			// Get Holidays
 			int lenCal = (dtHighestTo - dtLowestFrom).Days+1;
 			// One flag per day from dtLowestFrom to dtHighestTo inclusive, where index 0 is
-			// dtLowestFrom.
-			holidays = new bool[lenCal];
+			// dtLowestFrom. A batch without lines has no days.
+			holidays = new bool[Math.Max(lenCal, 0)];
 			foreach (DateTime dt in GalsaRa.Utils.DajSviatky(dtLowestFrom, dtHighestTo, false, true))
 			{
 				TimeSpan ts = dt - dtLowestFrom;
