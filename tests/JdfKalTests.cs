@@ -30,7 +30,7 @@ namespace Tests
             var analyza = new Analyza { Adresar = Data("batch") };
             Assert.Equal("1.9", analyza.VerziaJDF);
             Assert.Equal(new[] { 'X', '6', '+' }, analyza.PevneKody.Select(p => p.oznacenie));
-            // Rows of the unknown line 999999 are skipped.
+            // Rows of the unknown line 999999 are skipped, and so is journey 2's code field "x".
             var spoje = analyza.Spoje.ToList();
             Assert.Equal(new[] { "100001/1", "100001/2" }, spoje.Select(s => s.ToString()));
             Assert.Equal(Dni(D(1, 1), D(3, 31), d => d == D(3, 2) || Pracovny(d) && d != D(2, 14)), spoje[0].Kalendar);

@@ -42,20 +42,22 @@ namespace JdfKal
 
         private void btnOtvor_Click(object sender, RoutedEventArgs e)
         {
-            System.Windows.Forms.FolderBrowserDialog od = new System.Windows.Forms.FolderBrowserDialog();
-            // The dialog opens at the current folder only when one is set. An empty path would
-            // leave the dialog at its default location.
-            if (!string.IsNullOrEmpty(Analyza.Adresar))
+            using (System.Windows.Forms.FolderBrowserDialog od = new System.Windows.Forms.FolderBrowserDialog())
             {
-                od.SelectedPath = Analyza.Adresar;
-            }
+                // The dialog opens at the current folder only when one is set. An empty path would
+                // leave the dialog at its default location.
+                if (!string.IsNullOrEmpty(Analyza.Adresar))
+                {
+                    od.SelectedPath = Analyza.Adresar;
+                }
             
-            if (od.ShowDialog() != System.Windows.Forms.DialogResult.OK) return;
+                if (od.ShowDialog() != System.Windows.Forms.DialogResult.OK) return;
 
-            // The folder is saved before Adresar is assigned, so it is remembered even if loading
-            // then fails.
-            Properties.Settings.Default.Adresar = od.SelectedPath;
-            Properties.Settings.Default.Save();
+                // The folder is saved before Adresar is assigned, so it is remembered even if loading
+                // then fails.
+                Properties.Settings.Default.Adresar = od.SelectedPath;
+                Properties.Settings.Default.Save();
+            }
 
             // Setting this reloads all files whenever the folder differs. Picking the same folder
             // again does not reload.

@@ -231,8 +231,10 @@ namespace JdfKal.AnalyzaJDF
             StreamReader file = null;
             try
             {
-                file = new StreamReader(System.IO.Path.Combine(Adresar, "PevnyKod.txt"), Encoding.GetEncoding(1250));
+                // The list is emptied first, so a folder without this file keeps no codes of the
+                // last one.
                 _pevneKody = new List<PKOD>();
+                file = new StreamReader(System.IO.Path.Combine(Adresar, "PevnyKod.txt"), Encoding.GetEncoding(1250));
                 string str;
                 while ((str = file.ReadLine()) != null)
                 {
@@ -525,8 +527,9 @@ namespace JdfKal.AnalyzaJDF
 
             foreach (string s in con.PK)
             {
-                // A code field that is not numeric throws here and ends the calendar build.
-                int x = int.Parse(s);
+                // A code field that is not numeric is skipped, as no code answers it.
+                int x;
+                if (!int.TryParse(s, out x)) continue;
                 sb.Append(GetOznaceniePKodu(x));
             }
 
