@@ -154,17 +154,19 @@ namespace GalsaRa.Syntax
           return vysledok;
         }
       }
+      var bezRozsahu = DatumovyRozsah == null || DatumovyRozsah.JePrazdny;
+      var inyBezRozsahu = other.DatumovyRozsah == null || other.DatumovyRozsah.JePrazdny;
       // Two segments without a real range are ordered by Pozitivny alone.
-      if ((DatumovyRozsah == null || DatumovyRozsah.JePrazdny) && (other.DatumovyRozsah == null || other.DatumovyRozsah.JePrazdny))
+      if (bezRozsahu && inyBezRozsahu)
       {
         return Pozitivny.CompareTo(other.Pozitivny);
       }
       // A null or empty range sorts ahead of any real range.
-      if (DatumovyRozsah == null || DatumovyRozsah.JePrazdny)
+      if (bezRozsahu)
       {
         return -1;
       }
-      if (other.DatumovyRozsah == null || other.DatumovyRozsah.JePrazdny)
+      if (inyBezRozsahu)
       {
         return 1;
       }
