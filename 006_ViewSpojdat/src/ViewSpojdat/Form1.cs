@@ -518,7 +518,6 @@ namespace ViewSpojdat
 			}
 
 			lstConns.SuspendLayout();
-			lstConns.Items.Clear();
 			foreach (Linka linka in arrLines)
 				foreach (Spoj spoj in linka.cons)
 					lstConns.Items.Add(linka.strNr + "/" + spoj.strConNr);
