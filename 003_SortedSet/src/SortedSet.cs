@@ -166,36 +166,36 @@ namespace SortedSet
             List<T> extras = new List<T>();
 
             SortItemsIfNeeded();
-            int initialPositon = 0;
+            int initialPosition = 0;
 
-            var otherSetEuquence = otherSet.GetEnumerator();
-            bool otherMoved = otherSetEuquence.MoveNext();
+            var otherSetEnumeration = otherSet.GetEnumerator();
+            bool otherMoved = otherSetEnumeration.MoveNext();
             while (otherMoved)
             {
-                T otherItem = otherSetEuquence.Current;
+                T otherItem = otherSetEnumeration.Current;
                 // Past the end of this set, every remaining other item is new.
-                if (initialPositon >= m_items.Count)
+                if (initialPosition >= m_items.Count)
                 {
                     extras.Add(otherItem);
-                    otherMoved = otherSetEuquence.MoveNext();
+                    otherMoved = otherSetEnumeration.MoveNext();
                     continue;
                 }
 
-                int comparison = otherItem.CompareTo(m_items[initialPositon]);
+                int comparison = otherItem.CompareTo(m_items[initialPosition]);
                 if (comparison < 0)
                 {
                     extras.Add(otherItem);
-                    otherMoved = otherSetEuquence.MoveNext();
+                    otherMoved = otherSetEnumeration.MoveNext();
                     continue;
                 }
                 else if (comparison == 0)
                 {
-                    otherMoved = otherSetEuquence.MoveNext();
+                    otherMoved = otherSetEnumeration.MoveNext();
                 }
 
                 // Advances along this set when its item is smaller than the other item or matched
                 // it; a smaller other item stays at this position.
-                initialPositon++;
+                initialPosition++;
             }
 
             // Add the items found only in the other set
@@ -218,18 +218,18 @@ namespace SortedSet
 
             SortItemsIfNeeded();
             // trim away initial items that are not found in the other set
-            int initialPositon = 0;
+            int initialPosition = 0;
             var otherSetEnumeration = otherSet.GetEnumerator();
             bool otherMoved = otherSetEnumeration.MoveNext();
             while (otherMoved)
             {
                 T otherItem = otherSetEnumeration.Current;
-                if (initialPositon >= m_items.Count)
+                if (initialPosition >= m_items.Count)
                 {
                     break;
                 }
 
-                int comparison = otherItem.CompareTo(m_items[initialPositon]);
+                int comparison = otherItem.CompareTo(m_items[initialPosition]);
                 if (comparison < 0)
                 {
                     otherMoved = otherSetEnumeration.MoveNext();
@@ -243,16 +243,16 @@ namespace SortedSet
                 {
                     // This item is smaller than the current other item, so the other set cannot
                     // contain it.
-                    empty[initialPositon] = true;
+                    empty[initialPosition] = true;
                 }
 
-                initialPositon++;
+                initialPosition++;
             }
             // Items beyond the last item of the other set cannot be shared.
-            while (initialPositon < m_items.Count)
+            while (initialPosition < m_items.Count)
             {
-                empty[initialPositon] = true;
-                initialPositon++;
+                empty[initialPosition] = true;
+                initialPosition++;
             }
 
             // Remove the remaining items, not shared by both
@@ -271,18 +271,18 @@ namespace SortedSet
             bool[] empty = new bool[m_items.Count];
 
             SortItemsIfNeeded();
-            int initialPositon = 0;
+            int initialPosition = 0;
             var otherSetEnumeration = otherSet.GetEnumerator();
             bool otherMoved = otherSetEnumeration.MoveNext();
             while (otherMoved)
             {
                 T otherItem = otherSetEnumeration.Current;
-                if (initialPositon >= m_items.Count)
+                if (initialPosition >= m_items.Count)
                 {
                     break;
                 }
 
-                int comparison = otherItem.CompareTo(m_items[initialPositon]);
+                int comparison = otherItem.CompareTo(m_items[initialPosition]);
                 if (comparison < 0)
                 {
                     otherMoved = otherSetEnumeration.MoveNext();
@@ -292,11 +292,11 @@ namespace SortedSet
                 {
                     // Only exact matches are flagged; items smaller than the current other item
                     // are kept.
-                    empty[initialPositon] = true;
+                    empty[initialPosition] = true;
                     otherMoved = otherSetEnumeration.MoveNext();
                 }
 
-                initialPositon++;
+                initialPosition++;
             }
 
             // Remove the searched for items
@@ -317,20 +317,20 @@ namespace SortedSet
             bool[] empty = new bool[m_items.Count];
 
             SortItemsIfNeeded();
-            int initialPositon = 0;
+            int initialPosition = 0;
             var otherSetEnumeration = otherSet.GetEnumerator();
             bool otherMoved = otherSetEnumeration.MoveNext();
             while (otherMoved)
             {
                 T otherItem = otherSetEnumeration.Current;
-                if (initialPositon >= m_items.Count)
+                if (initialPosition >= m_items.Count)
                 {
                     extras.Add(otherItem);
                     otherMoved = otherSetEnumeration.MoveNext();
                     continue;
                 }
 
-                int comparison = otherItem.CompareTo(m_items[initialPositon]);
+                int comparison = otherItem.CompareTo(m_items[initialPosition]);
                 if (comparison < 0)
                 {
                     extras.Add(otherItem);
@@ -341,11 +341,11 @@ namespace SortedSet
                 {
                     // Common items are dropped from this set and not added from the other, so only
                     // items from one side remain.
-                    empty[initialPositon] = true;
+                    empty[initialPosition] = true;
                     otherMoved = otherSetEnumeration.MoveNext();
                 }
 
-                initialPositon++;
+                initialPosition++;
             }
 
             // Remove any common items
