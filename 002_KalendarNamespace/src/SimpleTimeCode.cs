@@ -32,60 +32,60 @@ namespace KalendarNamespace
 			byte nSum = 0;
 
 			DateTime PrvyDen = DateTime.MinValue;
-			DateTime PosledenDen = DateTime.MinValue;
+			DateTime PoslednyDen = DateTime.MinValue;
 			foreach (DateTime dt in bmp)
 			{
 				if (PrvyDen == DateTime.MinValue)
 				{
 					PrvyDen = dt;
 				}
-				PosledenDen = dt;
+				PoslednyDen = dt;
 			}
 			// When bmp is empty both dates stay at MinValue, and the span comes out as 1.
-			int NumberOfPlatneDni = (PosledenDen - PrvyDen).Days + 1;
+			int NumberOfPlatneDni = (PoslednyDen - PrvyDen).Days + 1;
 
 			// When the service span is short, the whole period is measured instead, so the looser
 			// half rule applies less often.
 			if (NumberOfPlatneDni <= MIN_POCET_PRE_ANO_LEN_PRISLUSNY_DEN)
 			{
 				PrvyDen = ZacObdobia;
-				PosledenDen = KonObdobia;
+				PoslednyDen = KonObdobia;
 			}
 
-			NumberOfPlatneDni = (PosledenDen - PrvyDen).Days + 1;
-			int[] PRidPremavaj = new int[9];
+			NumberOfPlatneDni = (PoslednyDen - PrvyDen).Days + 1;
+			int[] PoctyPremavani = new int[9];
 			foreach (DateTime dt in bmp)
 			{
-				if (dt < PrvyDen || dt > PosledenDen)
+				if (dt < PrvyDen || dt > PoslednyDen)
 					continue;
 				switch (dt.DayOfWeek)
 				{
 					case DayOfWeek.Monday:
-						++PRidPremavaj[0];
+						++PoctyPremavani[0];
 						break;
 
 					case DayOfWeek.Tuesday:
-						++PRidPremavaj[1];
+						++PoctyPremavani[1];
 						break;
 
 					case DayOfWeek.Wednesday:
-						++PRidPremavaj[2];
+						++PoctyPremavani[2];
 						break;
 
 					case DayOfWeek.Thursday:
-						++PRidPremavaj[3];
+						++PoctyPremavani[3];
 						break;
 
 					case DayOfWeek.Friday:
-						++PRidPremavaj[4];
+						++PoctyPremavani[4];
 						break;
 
 					case DayOfWeek.Saturday:
-						++PRidPremavaj[5];
+						++PoctyPremavani[5];
 						break;
 
 					case DayOfWeek.Sunday:
-						++PRidPremavaj[6];
+						++PoctyPremavani[6];
 						break;
 				}
 
@@ -93,7 +93,7 @@ namespace KalendarNamespace
 
 			int[] PoctyDni = new int[9];
 			// Weekdays are counted over the same span as the service days above.
-			for (DateTime dt = PrvyDen; dt <= PosledenDen; dt = dt.AddDays(1))
+			for (DateTime dt = PrvyDen; dt <= PoslednyDen; dt = dt.AddDays(1))
 			{
 				switch (dt.DayOfWeek)
 				{
@@ -130,19 +130,19 @@ namespace KalendarNamespace
 
 			// Bit order differs from array order: Monday goes to 0x02, and Sunday goes last to
 			// 0x01.
-			if (VyhovujePocetDniPreZobrazenie(PRidPremavaj[0], PoctyDni[0], NumberOfPlatneDni))
+			if (VyhovujePocetDniPreZobrazenie(PoctyPremavani[0], PoctyDni[0], NumberOfPlatneDni))
 				nSum |= 0x02;
-			if (VyhovujePocetDniPreZobrazenie(PRidPremavaj[1], PoctyDni[1], NumberOfPlatneDni))
+			if (VyhovujePocetDniPreZobrazenie(PoctyPremavani[1], PoctyDni[1], NumberOfPlatneDni))
 				nSum |= 0x04;
-			if (VyhovujePocetDniPreZobrazenie(PRidPremavaj[2], PoctyDni[2], NumberOfPlatneDni))
+			if (VyhovujePocetDniPreZobrazenie(PoctyPremavani[2], PoctyDni[2], NumberOfPlatneDni))
 				nSum |= 0x08;
-			if (VyhovujePocetDniPreZobrazenie(PRidPremavaj[3], PoctyDni[3], NumberOfPlatneDni))
+			if (VyhovujePocetDniPreZobrazenie(PoctyPremavani[3], PoctyDni[3], NumberOfPlatneDni))
 				nSum |= 0x10;
-			if (VyhovujePocetDniPreZobrazenie(PRidPremavaj[4], PoctyDni[4], NumberOfPlatneDni))
+			if (VyhovujePocetDniPreZobrazenie(PoctyPremavani[4], PoctyDni[4], NumberOfPlatneDni))
 				nSum |= 0x20;
-			if (VyhovujePocetDniPreZobrazenie(PRidPremavaj[5], PoctyDni[5], NumberOfPlatneDni))
+			if (VyhovujePocetDniPreZobrazenie(PoctyPremavani[5], PoctyDni[5], NumberOfPlatneDni))
 				nSum |= 0x40;
-			if (VyhovujePocetDniPreZobrazenie(PRidPremavaj[6], PoctyDni[6], NumberOfPlatneDni))
+			if (VyhovujePocetDniPreZobrazenie(PoctyPremavani[6], PoctyDni[6], NumberOfPlatneDni))
 				nSum |= 0x01;
 
 			return nSum;
@@ -165,44 +165,44 @@ namespace KalendarNamespace
 
 		public static int[] DajPremavania1Az7(ISortedEnumerable<DateTime> bmp)
 		{
-			int[] PRidPremavaj = new int[7];
+			int[] PoctyPremavani = new int[7];
 
 			foreach (DateTime dt in bmp)
 			{
 				switch (dt.DayOfWeek)
 				{
 					case DayOfWeek.Monday:
-						++PRidPremavaj[0];
+						++PoctyPremavani[0];
 						break;
 
 					case DayOfWeek.Tuesday:
-						++PRidPremavaj[1];
+						++PoctyPremavani[1];
 						break;
 
 					case DayOfWeek.Wednesday:
-						++PRidPremavaj[2];
+						++PoctyPremavani[2];
 						break;
 
 					case DayOfWeek.Thursday:
-						++PRidPremavaj[3];
+						++PoctyPremavani[3];
 						break;
 
 					case DayOfWeek.Friday:
-						++PRidPremavaj[4];
+						++PoctyPremavani[4];
 						break;
 
 					case DayOfWeek.Saturday:
-						++PRidPremavaj[5];
+						++PoctyPremavani[5];
 						break;
 
 					case DayOfWeek.Sunday:
-						++PRidPremavaj[6];
+						++PoctyPremavani[6];
 						break;
 
 				}
 			}
 
-			return PRidPremavaj;
+			return PoctyPremavani;
 		}
 
 		/// <summary>
@@ -215,67 +215,67 @@ namespace KalendarNamespace
 			string ss = "";
 
 			DateTime PrvyDen = DateTime.MinValue;
-			DateTime PosledenDen = DateTime.MinValue;
+			DateTime PoslednyDen = DateTime.MinValue;
 			foreach (DateTime dt in bmp)
 			{
 				if (PrvyDen == DateTime.MinValue)
 				{
 					PrvyDen = dt;
 				}
-				PosledenDen = dt;
+				PoslednyDen = dt;
 			}
-			int NumberOfPlatneDni = (PosledenDen - PrvyDen).Days + 1;
+			int NumberOfPlatneDni = (PoslednyDen - PrvyDen).Days + 1;
 
 			if (NumberOfPlatneDni <= MIN_POCET_PRE_ANO_LEN_PRISLUSNY_DEN)
 			{
 				PrvyDen = ZacObdobia;
-				PosledenDen = KonObdobia;
+				PoslednyDen = KonObdobia;
 			}
 
-			NumberOfPlatneDni = (PosledenDen - PrvyDen).Days + 1;
-			int[] PRidPremavaj = new int[9];
+			NumberOfPlatneDni = (PoslednyDen - PrvyDen).Days + 1;
+			int[] PoctyPremavani = new int[9];
 			foreach (DateTime dt in bmp)
 			{
-				if (dt < PrvyDen || dt > PosledenDen)
+				if (dt < PrvyDen || dt > PoslednyDen)
 					continue;
 
 				switch (dt.DayOfWeek)
 				{
 					case DayOfWeek.Monday:
-						++PRidPremavaj[0];
+						++PoctyPremavani[0];
 						break;
 
 					case DayOfWeek.Tuesday:
-						++PRidPremavaj[1];
+						++PoctyPremavani[1];
 						break;
 
 					case DayOfWeek.Wednesday:
-						++PRidPremavaj[2];
+						++PoctyPremavani[2];
 						break;
 
 					case DayOfWeek.Thursday:
-						++PRidPremavaj[3];
+						++PoctyPremavani[3];
 						break;
 
 					case DayOfWeek.Friday:
-						++PRidPremavaj[4];
+						++PoctyPremavani[4];
 						break;
 
 					case DayOfWeek.Saturday:
-						++PRidPremavaj[5];
+						++PoctyPremavani[5];
 						break;
 
 					case DayOfWeek.Sunday:
-						++PRidPremavaj[6];
+						++PoctyPremavani[6];
 						break;
 				}
 
 				// Slot 8 counts Sundays and holidays; slot 7 counts days that are neither Saturday
 				// nor a holiday.
 				if (dt.DayOfWeek == DayOfWeek.Sunday || bmpSviatky.Contains(dt))
-					++PRidPremavaj[8]; // Sviatky s nedelou
+					++PoctyPremavani[8]; // Sviatky s nedelou
 				else if (dt.DayOfWeek != DayOfWeek.Saturday)
-					++PRidPremavaj[7]; // normal days
+					++PoctyPremavani[7]; // normal days
 			}
 
 			// zistim, ci premava vzdy
@@ -286,7 +286,7 @@ namespace KalendarNamespace
 			int[] PoctyDni = new int[9];
 			// PoctyDni counts calendar days over the same span used above, so each weekday's
 			// service count is compared with the number of that weekday in the span.
-			for (DateTime dt = PrvyDen; dt <= PosledenDen; dt = dt.AddDays(1))
+			for (DateTime dt = PrvyDen; dt <= PoslednyDen; dt = dt.AddDays(1))
 			{
 				switch (dt.DayOfWeek)
 				{
@@ -320,17 +320,17 @@ namespace KalendarNamespace
 				}
 
 				bool bIsHoliday = dt.DayOfWeek == DayOfWeek.Sunday || bmpSviatky.Contains(dt);
-				bool IsSaturday = false;
+				bool bIsWorkingDay = false;
 				if (bIsHoliday)
 					++PoctyDni[8]; // Sviatky s nedelou
 				else if (dt.DayOfWeek != DayOfWeek.Saturday)
 				{
 					++PoctyDni[7]; // normal days
-					IsSaturday = true;
+					bIsWorkingDay = true;
 				}
 
 				bool bIsValid = bmp.Contains(dt);
-				if (bIsValid && !IsSaturday || !bIsValid && IsSaturday)
+				if (bIsValid && !bIsWorkingDay || !bIsValid && bIsWorkingDay)
 					bAllWorkingDays = false;
 				if (bIsValid && !bIsHoliday || !bIsValid && bIsHoliday)
 					bAllSaturdaySundaySviatky = false;
@@ -342,14 +342,14 @@ namespace KalendarNamespace
 			for (int i = (int)Dni.Po; i <= (int)Dni.Ne; i++)
 			{
 				bool bPokryteVsetky;
-				ss += VyhovujePocetDniPreZobrazenie((Dni)Enum.ToObject(typeof(Dni), i), PRidPremavaj, PoctyDni, NumberOfPlatneDni, out bPokryteVsetky);
+				ss += VyhovujePocetDniPreZobrazenie((Dni)i, PoctyPremavani, PoctyDni, NumberOfPlatneDni, out bPokryteVsetky);
 			}
 
 			if (KrizikPlusPP)
 			{
 				int nSucetDnovPremavania = 0;
 				for (int i = 0; i < 7; i++)
-					nSucetDnovPremavania += PRidPremavaj[i];
+					nSucetDnovPremavania += PoctyPremavani[i];
 				if (nSucetDnovPremavania == 0)
 					return "0"; // Ak vyhodnotim, ze vlak nikdy nepremaval.
 				// The whole-pattern symbols are given only when the service spans more than 14
@@ -426,7 +426,7 @@ namespace KalendarNamespace
 			if (PocetDni <= 0)
 				return false;
 			// Seven or more runs always qualify, whatever the period.
-			if (PocetDni >= 7)
+			if (PocetDni >= MIN_POCET_IDE_NA_ZOBRAZENIE_DNA)
 				return true; // jednoducha premavka
 			if (Obdobie <= MIN_POCET_PRE_ANO_LEN_PRISLUSNY_DEN)
 			{
