@@ -37,9 +37,9 @@ namespace KalendarNamespace
 
         private static IEnumerable<DateTime> FilterInternal(byte[] bitmap, DateTime start, DateTime end)
         {
-            var start_date = start.Date;
-            for (int i = 0; start_date <= end.Date; i++, start_date += TimeSpan.FromDays(1))
-                if (bitmap[i] != 0) yield return start_date;
+            var date = start.Date;
+            for (int i = 0; date <= end.Date; i++, date += TimeSpan.FromDays(1))
+                if (bitmap[i] != 0) yield return date;
         }
         
         public DateSet(byte[] bitmap, DateTime start, DateTime end) : base(Filter(bitmap, start, end))

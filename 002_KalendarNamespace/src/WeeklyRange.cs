@@ -65,8 +65,8 @@ namespace KalendarNamespace
 
 		public IDateSortedEnumerable Shift(TimeSpan offset)
 		{
-			var enu = new DateSortedEnumerableProxy(this);
-			return enu.Shift(offset);
+			var proxy = new DateSortedEnumerableProxy(this);
+			return proxy.Shift(offset);
 		}
 
 		private class Enumerator : IEnumerator<DateTime>
