@@ -380,7 +380,7 @@ namespace GalsaRa
 
             int conds = (dtTo - dtFm).Days + 1;
             bool[] b = new bool[conds];
-            bool[] bRuns = new bool[conds];
+            bool[] bRunsNot = new bool[conds];
 
             // With no fixed code given, every day qualifies, as if all nine codes had been listed.
             if (!abFC.Contains(true))
@@ -413,9 +413,8 @@ namespace GalsaRa
                                 else
                                 {
                                     hasRunsNot = true;
-                                    // bRuns records the RunsNot days, which are removed at the
-                                    // end.
-                                    bRuns[iDt] = true;
+                                    // The RunsNot days are removed at the end.
+                                    bRunsNot[iDt] = true;
                                 }
                             }
                         break;
@@ -513,7 +512,7 @@ namespace GalsaRa
                 for (int i = 0; i < aDT.Count; i++)
                 {
                     int iIndexDt = DateToInd(aDT[i], dtFm);
-                    if (bRuns[iIndexDt])
+                    if (bRunsNot[iIndexDt])
                         aDT.RemoveAt(i--);
                 }
             }
@@ -1084,17 +1083,17 @@ namespace GalsaRa
             return (lstRetEven.Count < lstRetOdd.Count) ? lstRetEven.ToArray() : lstRetOdd.ToArray();
         }
 
-        static private void ResolveEvenOdd(int i, bool[] abFC, DateTime dt, bool even, bool isEven, bool[] abSrc, ref List<NegativeMark> lstRetEven)
+        static private void ResolveEvenOdd(int i, bool[] abFC, DateTime dt, bool even, bool isEven, bool[] abSrc, ref List<NegativeMark> lstRet)
         {
             bool bEven_or_bOdd = abFC[i];
             if (even != isEven)
                 bEven_or_bOdd = false;
 
             if (bEven_or_bOdd && !abSrc[i])
-                lstRetEven.Add(new NegativeMark(NegativeMarkType.RunsNot, dt));
+                lstRet.Add(new NegativeMark(NegativeMarkType.RunsNot, dt));
 
             if (!bEven_or_bOdd && abSrc[i])
-                lstRetEven.Add(new NegativeMark(NegativeMarkType.RunsAlso, dt));
+                lstRet.Add(new NegativeMark(NegativeMarkType.RunsAlso, dt));
         }
 
         /// <summary>
@@ -1110,7 +1109,7 @@ namespace GalsaRa
             {
                 if (abBmp[i] == bType)
                 {
-                    int retCounterRunsAlso = 0;
+                    int retCounterRunsNot = 0;
 
                     bool isFirst = abBmp[i];
                     int iIndexBegin = i;
@@ -1136,15 +1135,14 @@ namespace GalsaRa
                                 if (abFC[j] || abSrc[j])
                                 {
                                     lstRetNegMarks.Add(new NegativeMark(NegativeMarkType.RunsNot, dtFm.AddDays(j)));
-                                    retCounterRunsAlso++;
+                                    retCounterRunsNot++;
 
                                 }
                         }
                     }
-                    int iIndexEndOdd = j - 1;
                     int iIndexEnd = j - 1;
 
-                    i = iIndexEndOdd;
+                    i = iIndexEnd;
 
                     // A RunsNot block containing exactly one missing code day is reduced to a
                     // single date.
@@ -1168,11 +1166,11 @@ namespace GalsaRa
                             nRun.To = (iIndexEnd - 1 == iIndexBegin) ? DateTime.MinValue : dtFm.AddDays(iIndexEnd);
 
                         if (!bType || nRun.To > nRun.From || !abRunsAlso[iIndexBegin])
-                            lstRetNegMarks.Insert(lstRetNegMarks.Count - retCounterRunsAlso, nRun);
+                            lstRetNegMarks.Insert(lstRetNegMarks.Count - retCounterRunsNot, nRun);
 
                         if (iIndexEnd - 1 == iIndexBegin)
                             if (!bType || !abRunsAlso[iIndexEnd])
-                                lstRetNegMarks.Insert(lstRetNegMarks.Count - retCounterRunsAlso, new NegativeMark(nRun.Type, dtFm.AddDays(iIndexEnd)));
+                                lstRetNegMarks.Insert(lstRetNegMarks.Count - retCounterRunsNot, new NegativeMark(nRun.Type, dtFm.AddDays(iIndexEnd)));
                     }
                 }
             }
@@ -1452,9 +1450,8 @@ namespace GalsaRa
 
         static private char FixedCodeToChar(int iFC)
         {
-            // Converts the index to the enum value in enum order, which matches the array slots
-            // used throughout.
-            return FixedCodeToChar((FixedCodes)Enum.GetValues(typeof(FixedCodes)).GetValue(iFC));
+            // The enum values are the array slots used throughout.
+            return FixedCodeToChar((FixedCodes)iFC);
         }
 
         static private char FixedCodeToChar(FixedCodes fc)
@@ -1518,11 +1515,11 @@ namespace GalsaRa
             /// A single-date mark uses DateTime.MinValue as To, and the code tests against MinValue
             /// to tell single dates from ranges.
             /// </summary>
-            public NegativeMark(NegativeMarkType negMark, DateTime dt) : this(negMark, dt, DateTime.MinValue) {}
+            public NegativeMark(NegativeMarkType type, DateTime dt) : this(type, dt, DateTime.MinValue) {}
 
-            public NegativeMark(NegativeMarkType negMark, DateTime dtFrom, DateTime dtTo)
+            public NegativeMark(NegativeMarkType type, DateTime dtFrom, DateTime dtTo)
             {
-                Type = negMark;
+                Type = type;
                 From = dtFrom;
                 To = dtTo;
             }
