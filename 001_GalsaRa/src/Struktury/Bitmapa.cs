@@ -108,14 +108,14 @@ namespace GalsaRa.Struktury
             var b2 = segment.ToBitmap(bmpSviatky);
 
             var vysledok = new Bitmapa(b1.Platnost + b2.Platnost);
-            var indexStarej1 = vysledok.Platnost.DajIndexDna(b1.Platnost.Zaciatok);
+            var indexZaciatku1 = vysledok.Platnost.DajIndexDna(b1.Platnost.Zaciatok);
             var indexKonca1 = vysledok.Platnost.DajIndexDna(b1.Platnost.Koniec);
-            var indexStarej2 = vysledok.Platnost.DajIndexDna(b2.Platnost.Zaciatok);
+            var indexZaciatku2 = vysledok.Platnost.DajIndexDna(b2.Platnost.Zaciatok);
             var indexKonca2 = vysledok.Platnost.DajIndexDna(b2.Platnost.Koniec);
 
             for (int i = 0; i < vysledok.Platnost.PocetDni; i++)
             {
-                if (i >= indexStarej1 && i <= indexKonca1 && b1[i - indexStarej1])
+                if (i >= indexZaciatku1 && i <= indexKonca1 && b1[i - indexZaciatku1])
                 {
                     vysledok[i] = true;
                 }
@@ -123,9 +123,9 @@ namespace GalsaRa.Struktury
                 // For a positive segment only its set days are written (adding days); for a
                 // negative one only its cleared days are written, which removes them from b1's
                 // days.
-                if (i >= indexStarej2 && i <= indexKonca2 && segment.Pozitivny == b2[i - indexStarej2])
+                if (i >= indexZaciatku2 && i <= indexKonca2 && segment.Pozitivny == b2[i - indexZaciatku2])
                 {
-                    vysledok[i] = b2[i - indexStarej2];
+                    vysledok[i] = b2[i - indexZaciatku2];
                 }
             }
 
@@ -139,22 +139,22 @@ namespace GalsaRa.Struktury
         public static Bitmapa operator +(Bitmapa b1, Bitmapa b2)
         {
             var vysledok = new Bitmapa(b1.Platnost + b2.Platnost);
-            var indexStarej1 = vysledok.Platnost.DajIndexDna(b1.Platnost.Zaciatok);
+            var indexZaciatku1 = vysledok.Platnost.DajIndexDna(b1.Platnost.Zaciatok);
             var indexKonca1 = vysledok.Platnost.DajIndexDna(b1.Platnost.Koniec);
-            var indexStarej2 = vysledok.Platnost.DajIndexDna(b2.Platnost.Zaciatok);
+            var indexZaciatku2 = vysledok.Platnost.DajIndexDna(b2.Platnost.Zaciatok);
             var indexKonca2 = vysledok.Platnost.DajIndexDna(b2.Platnost.Koniec);
 
 
             for (int i = 0; i < vysledok.Platnost.PocetDni; i++)
             {
-                if (i >= indexStarej1 && i <= indexKonca1 && b1[i - indexStarej1])
+                if (i >= indexZaciatku1 && i <= indexKonca1 && b1[i - indexZaciatku1])
                 {
                     vysledok[i] = true;
                 }
 
-                if (i >= indexStarej2 && i <= indexKonca2)
+                if (i >= indexZaciatku2 && i <= indexKonca2)
                 {
-                    vysledok[i] = b2[i - indexStarej2];
+                    vysledok[i] = b2[i - indexZaciatku2];
                 }
             }
 

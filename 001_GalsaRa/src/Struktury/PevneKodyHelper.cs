@@ -124,15 +124,15 @@ namespace GalsaRa.Struktury
                 return "pp";
             }
             System.Text.StringBuilder sb = new System.Text.StringBuilder();
-            if ((128 & (short)pevneKody) == (short)128) sb.Append("X");
-            if ((1 & (short)pevneKody) == (short)1) sb.Append("1");
-            if ((2 & (short)pevneKody) == (short)2) sb.Append("2");
-            if ((4 & (short)pevneKody) == (short)4) sb.Append("3");
-            if ((8 & (short)pevneKody) == (short)8) sb.Append("4");
-            if ((16 & (short)pevneKody) == (short)16) sb.Append("5");
-            if ((32 & (short)pevneKody) == (short)32) sb.Append("6");
-            if ((64 & (short)pevneKody) == (short)64) sb.Append("7");
-            if ((256 & (short)pevneKody) == (short)256) sb.Append("+");
+            if ((pevneKody & PevneKody.PracovneDni) == PevneKody.PracovneDni) sb.Append("X");
+            if ((pevneKody & PevneKody.Pondelky) == PevneKody.Pondelky) sb.Append("1");
+            if ((pevneKody & PevneKody.Utorky) == PevneKody.Utorky) sb.Append("2");
+            if ((pevneKody & PevneKody.Stredy) == PevneKody.Stredy) sb.Append("3");
+            if ((pevneKody & PevneKody.Stvrtky) == PevneKody.Stvrtky) sb.Append("4");
+            if ((pevneKody & PevneKody.Piatky) == PevneKody.Piatky) sb.Append("5");
+            if ((pevneKody & PevneKody.Soboty) == PevneKody.Soboty) sb.Append("6");
+            if ((pevneKody & PevneKody.Nedele) == PevneKody.Nedele) sb.Append("7");
+            if ((pevneKody & PevneKody.Sviatky) == PevneKody.Sviatky) sb.Append("+");
             return sb.ToString();
         }
 
@@ -178,7 +178,7 @@ namespace GalsaRa.Struktury
         /// A Sunday counts as a holiday, so Sviatky covers every Sunday; PracovneDni covers only
         /// Monday to Friday days that are not holidays.
         /// </summary>
-        public static bool Pokryva(PevneKody PevneKody, DateTime datum, bool jeSviatok)
+        public static bool Pokryva(PevneKody pevneKody, DateTime datum, bool jeSviatok)
         {
             bool isSunday = (datum.DayOfWeek == DayOfWeek.Sunday);
             bool jeSviatokAleboNedela = (isSunday | jeSviatok);
@@ -188,7 +188,7 @@ namespace GalsaRa.Struktury
                 && datum.DayOfWeek != DayOfWeek.Sunday
                 && !jeSviatokAleboNedela)
             {
-                if ((PevneKody & global::GalsaRa.Struktury.PevneKody.PracovneDni) == global::GalsaRa.Struktury.PevneKody.PracovneDni)
+                if ((pevneKody & PevneKody.PracovneDni) == PevneKody.PracovneDni)
                 {
                     return true;
                 }
@@ -196,7 +196,7 @@ namespace GalsaRa.Struktury
 
             if (jeSviatokAleboNedela)
             {
-                if ((PevneKody & global::GalsaRa.Struktury.PevneKody.Sviatky) == global::GalsaRa.Struktury.PevneKody.Sviatky)
+                if ((pevneKody & PevneKody.Sviatky) == PevneKody.Sviatky)
                     return true;
             }
 
@@ -204,19 +204,19 @@ namespace GalsaRa.Struktury
             switch (datum.DayOfWeek)
             {
                 case DayOfWeek.Monday:
-                    return ((PevneKody & global::GalsaRa.Struktury.PevneKody.Pondelky) == global::GalsaRa.Struktury.PevneKody.Pondelky);
+                    return ((pevneKody & PevneKody.Pondelky) == PevneKody.Pondelky);
                 case DayOfWeek.Tuesday:
-                    return ((PevneKody & global::GalsaRa.Struktury.PevneKody.Utorky) == global::GalsaRa.Struktury.PevneKody.Utorky);
+                    return ((pevneKody & PevneKody.Utorky) == PevneKody.Utorky);
                 case DayOfWeek.Wednesday:
-                    return ((PevneKody & global::GalsaRa.Struktury.PevneKody.Stredy) == global::GalsaRa.Struktury.PevneKody.Stredy);
+                    return ((pevneKody & PevneKody.Stredy) == PevneKody.Stredy);
                 case DayOfWeek.Thursday:
-                    return ((PevneKody & global::GalsaRa.Struktury.PevneKody.Stvrtky) == global::GalsaRa.Struktury.PevneKody.Stvrtky);
+                    return ((pevneKody & PevneKody.Stvrtky) == PevneKody.Stvrtky);
                 case DayOfWeek.Friday:
-                    return ((PevneKody & global::GalsaRa.Struktury.PevneKody.Piatky) == global::GalsaRa.Struktury.PevneKody.Piatky);
+                    return ((pevneKody & PevneKody.Piatky) == PevneKody.Piatky);
                 case DayOfWeek.Saturday:
-                    return ((PevneKody & global::GalsaRa.Struktury.PevneKody.Soboty) == global::GalsaRa.Struktury.PevneKody.Soboty);
+                    return ((pevneKody & PevneKody.Soboty) == PevneKody.Soboty);
                 case DayOfWeek.Sunday:
-                    return ((PevneKody & global::GalsaRa.Struktury.PevneKody.Nedele) == global::GalsaRa.Struktury.PevneKody.Nedele);
+                    return ((pevneKody & PevneKody.Nedele) == PevneKody.Nedele);
                 default:
                     return false;
             }

@@ -55,8 +55,8 @@ namespace GalsaRa.Struktury
 
 			for (int i = 0; i < 9; i++)
 			{
-				var tmp = PevneKodyHelper.IndexToPevnyKod(i);
-				if ((pevneKody & tmp) == tmp)
+				var pevnyKod = PevneKodyHelper.IndexToPevnyKod(i);
+				if ((pevneKody & pevnyKod) == pevnyKod)
 					result += this[i];
 			}
 
