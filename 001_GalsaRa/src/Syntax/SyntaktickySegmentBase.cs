@@ -242,12 +242,12 @@ namespace GalsaRa.Syntax
       }
       if (ZobrazovatPevneKody && Pozitivny)
       {
-        if (PevneKody == PevneKody.Denne || (short) PevneKody == 0)
+        if (PevneKody == PevneKody.Denne || PevneKody == PevneKody.Ziadny)
         {
           // A single-day segment prints no "daily" word, so it adds nothing here.
           _hodnota += DatumovyRozsah != null && DatumovyRozsah.PocetDni == 1 ? 0 : 6;
         }
-        else if ((short) PevneKody != 0)
+        else if (PevneKody != PevneKody.Ziadny)
         {
           _hodnota += 3 + _pevneKodyPopis.Length;
         }
@@ -291,7 +291,7 @@ namespace GalsaRa.Syntax
       var indexDna = sviatky.Platnost.DajIndexDna(datum);
       // Daily or empty fixed codes cover every day in range; otherwise the day's holiday flag is
       // passed on.
-      return PevneKody == PevneKody.Denne || (short) PevneKody == 0 || PevneKodyHelper.Pokryva(PevneKody, datum, sviatky[indexDna]);
+      return PevneKody == PevneKody.Denne || PevneKody == PevneKody.Ziadny || PevneKodyHelper.Pokryva(PevneKody, datum, sviatky[indexDna]);
     }
 
 
@@ -347,7 +347,7 @@ namespace GalsaRa.Syntax
     }
     public override int GetHashCode()
     {
-      return ((((DatumovyRozsah != null ? ((object) DatumovyRozsah).GetHashCode() : 0) * 397) ^ _pevneKody.GetHashCode()) * 397) ^ (Text != null ? Text.GetHashCode() : 0);
+      return ((((DatumovyRozsah != null ? DatumovyRozsah.GetHashCode() : 0) * 397) ^ _pevneKody.GetHashCode()) * 397) ^ (Text != null ? Text.GetHashCode() : 0);
     }
 
 
@@ -366,11 +366,11 @@ namespace GalsaRa.Syntax
       }
       if (ZobrazovatPevneKody && Pozitivny)
       {
-        if (PevneKody == PevneKody.Denne || (short) PevneKody == 0)
+        if (PevneKody == PevneKody.Denne || PevneKody == PevneKody.Ziadny)
         {
           stringBuilder.Append(" " + _denne);
         }
-        else if ((short) PevneKody != 0)
+        else if (PevneKody != PevneKody.Ziadny)
         {
           stringBuilder.AppendFormat(" v {0}{1}{0}", PevneKodyVApostrofoch ? "'" : "", _pevneKodyPopis);
         }
