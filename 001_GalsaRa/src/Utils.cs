@@ -23,16 +23,16 @@ namespace GalsaRa
       var b = rok / 100;
       var c = (b - b / 4 - (8 * b + 13) / 25 + 19 * a + 15) % 30;
       var i = c - c / 28 * (1 - c / 28 * (29 / (c + 1)) * ((21 - a) / 11));
-      var j = i - (rok + rok / 4 + i + 2 - b + b / 4) % 7 + 28;
-      var k = 3;
+      var den = i - (rok + rok / 4 + i + 2 - b + b / 4) % 7 + 28;
+      var mesiac = 3;
       // A day past 31 means the date falls in April, so the month moves from 3 to 4 and the day is
       // reduced by 31.
-      if (j > 31)
+      if (den > 31)
       {
-        k++;
-        j -= 31;
+        mesiac++;
+        den -= 31;
       }
-      return new DateTime(rok, k, j).AddDays(1);
+      return new DateTime(rok, mesiac, den).AddDays(1);
     }
 
 
@@ -71,14 +71,14 @@ namespace GalsaRa
         list.Add(new DateTime(i, 12, 24));
         list.Add(new DateTime(i, 12, 25));
         list.Add(new DateTime(i, 12, 26));
-        var dateTime = VelkonocnyPondelok(i);
+        var velkonocnyPondelok = VelkonocnyPondelok(i);
         if (!ceske)
         {
           // Easter Monday minus 3 days is Good Friday, which is added only for the Slovak
           // calendar.
-          list.Add(dateTime.AddDays(-3));
+          list.Add(velkonocnyPondelok.AddDays(-3));
         }
-        list.Add(dateTime);
+        list.Add(velkonocnyPondelok);
       }
       for (var j = 0; j < list.Count; j++)
       {

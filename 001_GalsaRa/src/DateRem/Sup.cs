@@ -133,7 +133,6 @@ namespace GalsaRa.DateRem
 
     internal static T[] Clone<T>(T[] aSrc)
     {
-      DimA(aSrc);
       if (aSrc==null) return null;
       return (T[])(aSrc.Clone());
     }
@@ -299,7 +298,7 @@ namespace GalsaRa.DateRem
       // entities.
       xReader.DtdProcessing = DtdProcessing.Prohibit;
       xReader.XmlResolver = null;
-      return (T)xSerializer.Deserialize(xReader); ;
+      return (T)xSerializer.Deserialize(xReader);
     }
 
     #endregion
