@@ -182,8 +182,6 @@ namespace CalendarGrid
             int nCol = 0;
             int nRow = 0;
 
-            Cell cell = null;
-
             // Each pass fills one week column from nDayOfWeek up to the last weekday row.
             while (dtCurrent <= dtEnding)
             {
@@ -218,14 +216,14 @@ namespace CalendarGrid
                     if (nCol == 1)
                     {
                         // add the days of week headers
-                        grid[nRow * (7 + nRowHeightAdditional), 0] = cell = new Cell("")
+                        grid[nRow * (7 + nRowHeightAdditional), 0] = new Cell("")
                                                                                 {
                                                                                     View = _viewWeekNr
                                                                                 };
                         grid[nRow * (7 + nRowHeightAdditional), 0].RowSpan = nRowHeightAdditional;
                         for (int nColDay = 0; nColDay < arrDayNames.Length; nColDay++)
                         {
-                            grid[nRow * (7 + nRowHeightAdditional) + nColDay + nRowHeightAdditional, 0] = cell = new Cell(arrDayNames[((int)_dateTimeFormatInfo.FirstDayOfWeek + nColDay + 6) % 7])
+                            grid[nRow * (7 + nRowHeightAdditional) + nColDay + nRowHeightAdditional, 0] = new Cell(arrDayNames[((int)_dateTimeFormatInfo.FirstDayOfWeek + nColDay + 6) % 7])
                                                                                                               {
                                                                                                                   View = _viewDayHeader
                                                                                                               };
@@ -236,7 +234,7 @@ namespace CalendarGrid
                     // later months of the same year the existing cell on the left grows instead.
                     if(dtCurrent.Year != nYear)
                     {
-                        grid[nRow * (7 + nRowHeightAdditional), nCol] = cell = new Cell(dtCurrent.Year)
+                        grid[nRow * (7 + nRowHeightAdditional), nCol] = new Cell(dtCurrent.Year)
                                                                                                               {
                                                                                                                   View = _viewWeekNr
                                                                                                               };
@@ -247,7 +245,7 @@ namespace CalendarGrid
                         ((Cell) grid[nRow*(7 + nRowHeightAdditional), nCol - 1])
                             .ColumnSpan++;
                     }
-                    grid[nRow * (7 + nRowHeightAdditional) + 1, nCol] = cell = new Cell(dtCurrent.ToString("MMMM", _dateTimeFormatInfo))
+                    grid[nRow * (7 + nRowHeightAdditional) + 1, nCol] = new Cell(dtCurrent.ToString("MMMM", _dateTimeFormatInfo))
                                                                                                           {
                                                                                                               View = _viewWeekNr
                                                                                                           };
@@ -255,7 +253,7 @@ namespace CalendarGrid
                     // leaves nDayOfWeek at the row of the 1st.
                     for (nDayOfWeek = 0; nDayOfWeek < GetDayOfWeek(dtCurrent); nDayOfWeek++)
                     {
-                        grid[nRow * (7 + nRowHeightAdditional) + nDayOfWeek + nRowHeightAdditional, nCol] = cell = new Cell("")
+                        grid[nRow * (7 + nRowHeightAdditional) + nDayOfWeek + nRowHeightAdditional, nCol] = new Cell("")
                                                                                                                     {
                                                                                                                         View = _viewDayNoDay
                                                                                                                     };
@@ -268,7 +266,7 @@ namespace CalendarGrid
 
                 if (ShowWeeks)
                 {
-                    grid[nRow * (7 + nRowHeightAdditional) + nRowHeightAdditional - 1, nCol] = cell = new Cell(GetWeekOfYear(dtCurrent))
+                    grid[nRow * (7 + nRowHeightAdditional) + nRowHeightAdditional - 1, nCol] = new Cell(GetWeekOfYear(dtCurrent))
                                                                                                           {
                                                                                                               View = _viewWeekNr
                                                                                                           };
@@ -298,7 +296,7 @@ namespace CalendarGrid
                                 viewNormal.Font = _viewWeekNr.Font;
                             }
 
-                            grid[nRow * (7 + nRowHeightAdditional) + nDayOfWeek + nRowHeightAdditional, nCol] = cell =
+                            grid[nRow * (7 + nRowHeightAdditional) + nDayOfWeek + nRowHeightAdditional, nCol] =
                                                                                                                 new Cell(
                                                                                                                     dtCurrent.
                                                                                                                         Day)
@@ -318,7 +316,7 @@ namespace CalendarGrid
                         else
                         {
                             // vanilla
-                            grid[nRow * (7 + nRowHeightAdditional) + nDayOfWeek + nRowHeightAdditional, nCol] = cell =
+                            grid[nRow * (7 + nRowHeightAdditional) + nDayOfWeek + nRowHeightAdditional, nCol] =
                                                                                                                 new Cell(
                                                                                                                     dtCurrent.
                                                                                                                         Day)
@@ -333,7 +331,7 @@ namespace CalendarGrid
                     else
                     {
                         // no day of month
-                        grid[nRow*(7 + nRowHeightAdditional) + nDayOfWeek + nRowHeightAdditional, nCol] = cell =
+                        grid[nRow*(7 + nRowHeightAdditional) + nDayOfWeek + nRowHeightAdditional, nCol] =
                                                                                                           new Cell("")
                                                                                                               {
                                                                                                                   View =
