@@ -238,9 +238,7 @@ public class TimeCode
         for (int i = 0; i < holidays.Count; i++)
         {
           DateTime dt = dateFrom.AddDays(i);
-          int n = (int)dt.DayOfWeek;
-          //Sunday
-          if (n == 0) holidays[i] = true;
+          if (dt.DayOfWeek == DayOfWeek.Sunday) holidays[i] = true;
         }
 
       bool run = false;
@@ -301,21 +299,21 @@ public class TimeCode
             case TCTC.TCTC_RUNS_EVENWEEKS_FROMTO: //even week
             case TCTC.TCTC_RUNS_ODDWEEKS:
             case TCTC.TCTC_RUNS_EVENWEEKS:
-              DateTime dtWOTo = dateFrom;
-              DateTime dtWOFrom = dateTo;
+              DateTime dtWOFrom = dateFrom;
+              DateTime dtWOTo = dateTo;
 
               if (tctc == TCTC.TCTC_RUNS_ODDWEEKS_FROMTO || tctc == TCTC.TCTC_RUNS_EVENWEEKS_FROMTO)
               {
-                dtWOTo = tc.DateFrom;
-                dtWOFrom = tc.DateTo;
-                if (!IsDateValid(dtWOFrom) || (dtWOFrom < dtWOTo)) dtWOFrom = dtWOTo;
+                dtWOFrom = tc.DateFrom;
+                dtWOTo = tc.DateTo;
+                if (!IsDateValid(dtWOTo) || (dtWOTo < dtWOFrom)) dtWOTo = dtWOFrom;
 
                 int n = 0;
                 for (DateTime dt = dateFrom; dt <= dateTo; dt += dayShortStep)
                 {
                   // The 6-hour margin keeps boundary days despite time parts in tc dates or DST
                   // shifts when stepping by one day.
-                  if (dt + dayLongStep < dtWOTo || dt - dayLongStep > dtWOFrom)
+                  if (dt + dayLongStep < dtWOFrom || dt - dayLongStep > dtWOTo)
                     days[n] = false;
                   n++;
                 }
