@@ -24,7 +24,6 @@ namespace ViewSpojdat
 
 		public Bitmapa(bool[] arrB)
 		{
-			m_List = new ArrayList();
 			m_List = new ArrayList(arrB.Length);
 			for (int i = 0; i < arrB.Length; i++)
 				m_List.Add(arrB[i]);

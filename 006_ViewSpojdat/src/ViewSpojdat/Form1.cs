@@ -609,10 +609,10 @@ namespace ViewSpojdat
 
 							// The holidays within the line's own period are passed to the summary
 							// text together with the operating days.
-							SortedSet.SortedSet<DateTime> novaCollS = new SortedSet.SortedSet<System.DateTime>(GalsaRa.Utils.DajSviatky(linka.ValidFrom, linka.ValidTo, false, false));
-							SortedSet.SortedSet<DateTime> compCollS = new SortedSet.SortedSet<System.DateTime>(arrDates);
+							SortedSet.SortedSet<DateTime> holidaySet = new SortedSet.SortedSet<System.DateTime>(GalsaRa.Utils.DajSviatky(linka.ValidFrom, linka.ValidTo, false, false));
+							SortedSet.SortedSet<DateTime> dateSet = new SortedSet.SortedSet<System.DateTime>(arrDates);
 							this.lbPoznamky.Items.Clear();
-							this.lbPoznamky.Items.Add(GalsaRa.GalsaRa.GetCompoundText(linka.ValidFrom, linka.ValidTo, novaCollS, compCollS, true, false));
+							this.lbPoznamky.Items.Add(GalsaRa.GalsaRa.GetCompoundText(linka.ValidFrom, linka.ValidTo, holidaySet, dateSet, true, false));
 
 							DateTime dtCalValidFrom = linka.ValidFrom;
 							for (int i = 0; i < con.con_bitmap.Count; i++)

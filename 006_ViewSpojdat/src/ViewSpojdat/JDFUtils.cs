@@ -17,7 +17,6 @@ namespace ViewSpojdat
 		/// </summary>
 		public static int  ParseJDFString(string strInput, out string[] arrStrings)
 		{
-			int index = 0;
 			int pos = 0;
 			int newpos = 0;
 			ArrayList list = new ArrayList();
@@ -34,7 +33,6 @@ namespace ViewSpojdat
 						list.Add(strInput.Substring(pos+1, newpos-pos-1));
 					else
 						list.Add("");
-					index++;
 					pos = newpos+1;
 				}
 			}

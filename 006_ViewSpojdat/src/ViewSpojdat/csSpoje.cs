@@ -102,7 +102,7 @@ public class SpojCollection : System.Collections.ICollection
 		}
 		set
 		{
-			m_List[index] = (object)value;
+			m_List[index] = value;
 		}
 	}
 
