@@ -174,11 +174,11 @@ namespace JdfKal.AnalyzaJDF
                     int poc = JDFUtils.ParseJDFString(str, out pol);
                     // The field count depends on the version. A count mismatch on any row aborts
                     // the whole lines file.
-                    if (VerziaJDF == "1.9x")
+                    if (VerziaJDF == JDFUtils.JDFVERZIA_19X)
                     {
                         if (poc != 12) throw new Exception("Chyba: Nesprávny formát súboru (Očakávaných 12 položiek)!");
                     }
-                    else if (VerziaJDF == "1.11")
+                    else if (VerziaJDF == JDFUtils.JDFVERZIA_111)
                     {
                         if (poc != 17) throw new Exception("Chyba: Nesprávny formát súboru (Očakávaných 17 položiek)!");
                     }
@@ -188,19 +188,19 @@ namespace JdfKal.AnalyzaJDF
                     }
 
                     Linka lin = new Linka() { Cislo = pol[0] };
-                    if (VerziaJDF == "1.9x")
+                    if (VerziaJDF == JDFUtils.JDFVERZIA_19X)
                     {
                         // Only these versions carry an extra line designation. For other versions
                         // CisloX stays null, so the key is just the line number.
                         lin.CisloX = pol[11];
                     }
-                    else if (VerziaJDF == "1.11")
+                    else if (VerziaJDF == JDFUtils.JDFVERZIA_111)
                     {
                         lin.CisloX = pol[16];
                     }
                     // Versions 1.11 and later move the validity dates to fields 13 and 14.
-                    lin.PlatiOd = JDFUtils.GetDateFromStr(pol[(VerziaJDF=="1.11")?13:8]);
-                    lin.PlatiDo = JDFUtils.GetDateFromStr(pol[(VerziaJDF=="1.11")?14:9]);
+                    lin.PlatiOd = JDFUtils.GetDateFromStr(pol[(VerziaJDF==JDFUtils.JDFVERZIA_111)?13:8]);
+                    lin.PlatiDo = JDFUtils.GetDateFromStr(pol[(VerziaJDF==JDFUtils.JDFVERZIA_111)?14:9]);
 
                     // The key maps to the line's index in the list. A duplicate key throws, which
                     // fails the load with a message.
@@ -274,11 +274,11 @@ namespace JdfKal.AnalyzaJDF
                 {
                     string[] pol;
                     int poc = JDFUtils.ParseJDFString(str, out pol);
-                    if (VerziaJDF == "1.9x")
+                    if (VerziaJDF == JDFUtils.JDFVERZIA_19X)
                     {
                         if (poc != 13) throw new Exception("Chyba: Nesprávny formát súboru (Očakávaných 13 položiek)!");
                     }
-                    else if (VerziaJDF == "1.11")
+                    else if (VerziaJDF == JDFUtils.JDFVERZIA_111)
                     {
                         if (poc != 14) throw new Exception("Chyba: Nesprávny formát súboru (Očakávaných 14 položiek)!");
                     }
@@ -288,11 +288,11 @@ namespace JdfKal.AnalyzaJDF
                     }
 
                     string key = pol[0];
-                    if (VerziaJDF == "1.9x")
+                    if (VerziaJDF == JDFUtils.JDFVERZIA_19X)
                     {
                         key += pol[12];
                     }
-                    else if (VerziaJDF == "1.11")
+                    else if (VerziaJDF == JDFUtils.JDFVERZIA_111)
                     {
                         key += pol[13];
                     }
@@ -306,7 +306,7 @@ namespace JdfKal.AnalyzaJDF
 
                         // Fixed-code fields start at index 2. There are 11 in version 1.11 and 10
                         // otherwise. Empty fields are skipped.
-                        for (int i = 0; i < ((VerziaJDF == "1.11") ? 11 : 10); i++)
+                        for (int i = 0; i < ((VerziaJDF == JDFUtils.JDFVERZIA_111) ? 11 : 10); i++)
                         {
                             if (pol[2 + i].Length > 0)
                                 spoj.PK.Add(pol[2 + i]);
@@ -339,10 +339,10 @@ namespace JdfKal.AnalyzaJDF
                     string[] pol;
                     int poc = JDFUtils.ParseJDFString(str, out pol);
 
-                    if (VerziaJDF == "1.9x" || VerziaJDF == "1.11") { if (poc != 9) throw new Exception("Nesprávny formát súboru. (Očakávaných 9 položiek.)"); }
-                    else if(VerziaJDF != "1.9x") { if (poc != 8) throw new Exception("Nesprávny formát súboru. (Očakávaných 8 položiek.)"); }
+                    if (VerziaJDF == JDFUtils.JDFVERZIA_19X || VerziaJDF == JDFUtils.JDFVERZIA_111) { if (poc != 9) throw new Exception("Nesprávny formát súboru. (Očakávaných 9 položiek.)"); }
+                    else if(VerziaJDF != JDFUtils.JDFVERZIA_19X) { if (poc != 8) throw new Exception("Nesprávny formát súboru. (Očakávaných 8 položiek.)"); }
                     string key = pol[0];
-                    if (VerziaJDF == "1.9x" || VerziaJDF == "1.11")
+                    if (VerziaJDF == JDFUtils.JDFVERZIA_19X || VerziaJDF == JDFUtils.JDFVERZIA_111)
                     {
                         key+= pol[8];
                     }
@@ -445,11 +445,11 @@ namespace JdfKal.AnalyzaJDF
                     int poc = JDFUtils.ParseJDFString(str, out pol);
                     // Version 1.9x adds a fourth field with the line designation, used to complete
                     // the key.
-                    if (VerziaJDF != "1.9x" && poc != 3) throw new Exception("Nesprávny formát súboru. (Očakávané 3 položky.)");
-                    if (VerziaJDF == "1.9x" && poc != 4) throw new Exception("Nesprávny formát súboru. (Očakávané 4 položky.)");
+                    if (VerziaJDF != JDFUtils.JDFVERZIA_19X && poc != 3) throw new Exception("Nesprávny formát súboru. (Očakávané 3 položky.)");
+                    if (VerziaJDF == JDFUtils.JDFVERZIA_19X && poc != 4) throw new Exception("Nesprávny formát súboru. (Očakávané 4 položky.)");
 
                     string key = pol[0];
-                    if (VerziaJDF == "1.9x")
+                    if (VerziaJDF == JDFUtils.JDFVERZIA_19X)
                     {
                         key += pol[3];
                     }
