@@ -75,7 +75,7 @@ namespace JdfKal.AnalyzaJDF
         {
             var flags = new bool[s.Length];
             for (var i = 0; i < s.Length; i++)
-                flags[i] = s[i] == '1' ? true : false;
+                flags[i] = s[i] == '1';
             return flags;
         }
     }
