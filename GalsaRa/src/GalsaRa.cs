@@ -130,8 +130,8 @@ namespace GalsaRa
             SortedSet.SortedSet<DateTime> dtSortedFCBmp = new SortedSet.SortedSet<DateTime>(dtVnut);
             // This is the interval length in days, inclusive, and it is the second dimension of
             // abmpTrivial.
-            int conds = (dtTo - dtFm).Days + 1;
-            bool[,] abmpTrivial = new bool[Enum.GetValues(typeof(FixedCodes)).Length, conds];
+            int iDayCount = (dtTo - dtFm).Days + 1;
+            bool[,] abmpTrivial = new bool[Enum.GetValues(typeof(FixedCodes)).Length, iDayCount];
             for (DateTime dt = dtFm; dt <= dtTo; dt = dt.AddDays(1))
             {
                 int i = (dt - dtFm).Days;
@@ -378,9 +378,9 @@ namespace GalsaRa
             if (WeekDays.Contains("X")) abFC[(int)FixedCodes.WorkDays] = true;
             if (WeekDays.Contains("+")) abFC[(int)FixedCodes.Holidays] = true;
 
-            int conds = (dtTo - dtFm).Days + 1;
-            bool[] b = new bool[conds];
-            bool[] bRunsNot = new bool[conds];
+            int iDayCount = (dtTo - dtFm).Days + 1;
+            bool[] b = new bool[iDayCount];
+            bool[] bRunsNot = new bool[iDayCount];
 
             // With no fixed code given, every day qualifies, as if all nine codes had been listed.
             if (!abFC.Contains(true))
